@@ -1,3 +1,4 @@
+using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
@@ -8,6 +9,243 @@ using Lidgren.Network;
 
 namespace platformer01
 {
+    /// <summary>
+    /// The start: creates every part of the game, joins them to the window and runs them each frame.
+    /// </summary>
+    class Game1 : Game
+    {
+        public static float Scene_Rotation = RotationTypes.Down;
+        public static int window_width;
+        public static int window_height;
+        public static LevelSelection LevelSelector;
+        public static string LevelPath = "Maps/level1.tile";
+
+        GraphicsDeviceManager graphics;
+        SpriteBatch spriteBatch;
+        QuadRenderComponent quadRender;
+
+        public Camera camera;
+        public Player player;
+        public TileManager tileManager;
+
+        string[] connect;
+
+        KeyboardState currentKeyboard;
+        KeyboardState prevKeyboard;
+
+        object selectedLevel;
+
+        /// <summary>
+        /// Multiplies what lies in the target by what is drawn, alpha included.
+        /// </summary>
+        BlendState multiply = new BlendState
+        {
+            ColorSourceBlend = Blend.DestinationColor,
+            ColorDestinationBlend = Blend.Zero,
+            AlphaSourceBlend = Blend.DestinationAlpha,
+            AlphaDestinationBlend = Blend.Zero
+        };
+
+        /// <summary>
+        /// args is empty, or IP PORT NAME of a server to join.
+        /// </summary>
+        public Game1(string[] args)
+        {
+            graphics = new GraphicsDeviceManager(this);
+            graphics.PreferredBackBufferWidth = 1280;
+            graphics.PreferredBackBufferHeight = 720;
+            Content.RootDirectory = "Content";
+            IsMouseVisible = true;
+            connect = args;
+        }
+
+        protected override void Initialize()
+        {
+            window_width = graphics.PreferredBackBufferWidth;
+            window_height = graphics.PreferredBackBufferHeight;
+
+            Textures.InitTextures(Content);
+            ParticleManager.Initiate(Content);
+            LineDrawer.Init(GraphicsDevice);
+
+            spriteBatch = new SpriteBatch(GraphicsDevice);
+            camera = new Camera();
+            player = new Player(Content, window_width, window_height);
+            tileManager = new TileManager(Content, player, GraphicsDevice);
+
+            quadRender = new QuadRenderComponent(this);
+            Components.Add(quadRender);
+
+            base.Initialize();
+
+            LightManager.CreateLightManager(Content, quadRender, spriteBatch, GraphicsDevice);
+            LevelSelector = new LevelSelection();
+        }
+
+        protected override void LoadContent()
+        {
+            if (connect.Length == 3)
+            {
+                tileManager.Network_Connect(connect[0], Convert.ToInt32(connect[1]), connect[2]);
+                tileManager.network_Lobby = true;
+            }
+        }
+
+        protected override void OnExiting(object sender, EventArgs args)
+        {
+            tileManager.Network_Disconnect();
+            base.OnExiting(sender, args);
+        }
+
+        bool Pressed(Keys key)
+        {
+            return currentKeyboard.IsKeyDown(key) && prevKeyboard.IsKeyUp(key);
+        }
+
+        protected override void Update(GameTime gameTime)
+        {
+            currentKeyboard = Keyboard.GetState();
+
+            if (Pressed(Keys.Escape))
+            {
+                Exit();
+            }
+
+            if (Pressed(Keys.F1))
+            {
+                tileManager.EditMode = !tileManager.EditMode;
+                if (tileManager.EditMode)
+                {
+                    tileManager.ShowOptionsForm();
+                }
+                else
+                {
+                    tileManager.HideOptionsForm();
+                }
+            }
+
+            if (Pressed(Keys.F2))
+            {
+                tileManager.LoadMap();
+            }
+
+            if (Pressed(Keys.F3))
+            {
+                tileManager.SaveMap();
+            }
+
+            prevKeyboard = currentKeyboard;
+
+            player.Update(gameTime, camera);
+            tileManager.Update(player, camera);
+            camera.updateMatrix();
+            LightManager.Update(camera);
+
+            Network_Client client = tileManager.client;
+            foreach (Light light in LightManager.lights)
+            {
+                if (light.id == "local_player" || (client != null && light.id == client.clientName))
+                {
+                    light.lightPosition = player.pos + new Vector2(16, 16);
+                }
+                else if (client != null && client.players.ContainsKey(light.id))
+                {
+                    light.lightPosition = client.players[light.id].positionLocal + new Vector2(16, 16);
+                }
+            }
+
+            if (LevelSelector.Visible && LevelSelector.listBox1.SelectedItem != null && LevelSelector.listBox1.SelectedItem != selectedLevel)
+            {
+                selectedLevel = LevelSelector.listBox1.SelectedItem;
+                LevelPath = (string)selectedLevel;
+                if (client != null)
+                {
+                    client.SendLevel(LevelPath);
+                }
+            }
+
+            base.Update(gameTime);
+        }
+
+        void DrawWorld(bool casters)
+        {
+            int xcamera = (int)camera.pos.X;
+            int ycamera = (int)camera.pos.Y;
+
+            spriteBatch.Begin(SpriteSortMode.FrontToBack, BlendState.AlphaBlend, null, null, null, null, camera.transform);
+            if (!casters)
+            {
+                tileManager.DrawBGTiles(spriteBatch, xcamera, ycamera, window_width, window_height);
+            }
+            tileManager.DrawTiles(spriteBatch, xcamera, ycamera, window_width, window_height);
+            if (!casters)
+            {
+                player.DrawPlayer(spriteBatch);
+            }
+            tileManager.DrawNetworkPlayers(spriteBatch);
+            if (!casters)
+            {
+                ParticleManager.DrawUpdater(spriteBatch);
+            }
+            spriteBatch.End();
+        }
+
+        protected override void Draw(GameTime gameTime)
+        {
+            GraphicsDevice.SetRenderTarget(LightManager.Scene);
+            GraphicsDevice.Clear(Color.Black);
+            DrawWorld(false);
+
+            if (LightManager.lights.Count > 0)
+            {
+                // The casters: the tiles and players again, leaving out what lets light through.
+                GraphicsDevice.SetRenderTarget(LightManager.SceneDrawer);
+                GraphicsDevice.Clear(Color.Transparent);
+                tileManager.ChangeLightOverride(true);
+                DrawWorld(true);
+                tileManager.ChangeLightOverride(false);
+
+                LightManager.CalculateShadows();
+
+                // The casters take the light that reaches them, without their own shadows.
+                GraphicsDevice.SetRenderTarget(LightManager.SceneDrawer);
+                spriteBatch.Begin(SpriteSortMode.Deferred, multiply);
+                spriteBatch.Draw(LightManager.screenShadowsLights, Vector2.Zero, Color.White);
+                spriteBatch.End();
+
+                GraphicsDevice.SetRenderTarget(LightManager.Scene);
+                spriteBatch.Begin(SpriteSortMode.Deferred, multiply);
+                spriteBatch.Draw(LightManager.screenShadows, Vector2.Zero, Color.White);
+                spriteBatch.End();
+                spriteBatch.Begin();
+                spriteBatch.Draw(LightManager.SceneDrawer, Vector2.Zero, Color.White);
+                spriteBatch.End();
+            }
+
+            GraphicsDevice.SetRenderTarget(null);
+            GraphicsDevice.Clear(Color.Black);
+
+            // Turned about the middle of the screen; sideways, the scene shows window_height across.
+            Vector2 centre = new Vector2(window_width / 2, window_height / 2);
+            Vector2 origin = centre;
+            if (Scene_Rotation == RotationTypes.Left || Scene_Rotation == RotationTypes.Right)
+            {
+                origin = new Vector2(window_height / 2, window_width / 2);
+            }
+
+            spriteBatch.Begin();
+            spriteBatch.Draw(LightManager.Scene, centre, null, Color.White, Scene_Rotation, origin, 1, SpriteEffects.None, 0);
+            if (tileManager.fade_gravity_Enabled)
+            {
+                spriteBatch.Draw(Textures.purewhite, new Rectangle(0, 0, window_width, window_height), Color.Black * (1 - tileManager.fade_gravity_length / 32));
+            }
+            tileManager.DrawHUD(spriteBatch, window_width, window_height);
+            spriteBatch.End();
+
+            base.Draw(gameTime);
+        }
+    }
+
 	#region custom_stuff
 
     class Tile

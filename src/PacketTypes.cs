@@ -15,10 +15,10 @@ namespace platformer01
 {
     enum PacketTypes
     {
-        DEFAULT,
-        GRAPPLE,
-        DISCONNECT,
-        NOTIFICATION,
+        PLAYERPOSITION,
+        SERVERGRAPPLE,
+        PLAYERDISCONNECT,
+        TEXT,
         CHAT,
     }
 }

@@ -41,7 +41,7 @@ namespace platformer01
 
         }
         
-        public static void AddParticle(Vector2 pos, int type, Color color2, string dir)
+        public static void AddParticle(Vector2 pos, int type, Color color2, string dir = null)
         {
             // The scan runs linearly from slot 0; if every slot is taken, the new particle is
             // silently dropped.

@@ -1,0 +1,208 @@
+// Stand-in for the XNA Framework 4.0: Effect, read from the .fx source text. Techniques, passes and
+// parameters are found by name; values are stored, and no shader runs.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+
+namespace Microsoft.Xna.Framework.Graphics
+{
+    public class Effect : IDisposable
+    {
+        internal Effect(string source)
+        {
+            string text = Regex.Replace(source, @"//[^\n]*|/\*.*?\*/", " ", RegexOptions.Singleline);
+            text = Regex.Replace(text, @"^\s*#[^\n]*", " ", RegexOptions.Multiline);
+            List<EffectTechnique> techniques = new List<EffectTechnique>();
+            foreach (Match m in Regex.Matches(text, @"\btechnique\w*\s+(\w+)[^{;]*\{"))
+            {
+                string body = Block(text, m.Index + m.Length - 1);
+                List<EffectPass> passes = new List<EffectPass>();
+                foreach (Match p in Regex.Matches(body, @"\bpass\s+(\w+)"))
+                {
+                    passes.Add(new EffectPass(p.Groups[1].Value));
+                }
+                techniques.Add(new EffectTechnique(m.Groups[1].Value, new EffectPassCollection(passes)));
+            }
+            Techniques = new EffectTechniqueCollection(techniques);
+            CurrentTechnique = techniques.FirstOrDefault();
+            Parameters = new EffectParameterCollection(Declarations(text));
+        }
+
+        public EffectTechniqueCollection Techniques { get; private set; }
+        public EffectTechnique CurrentTechnique { get; set; }
+        public EffectParameterCollection Parameters { get; private set; }
+
+        public void Dispose()
+        {
+        }
+
+        // The text inside the braces that open at 'open'.
+        private static string Block(string text, int open)
+        {
+            int depth = 0;
+            for (int i = open; i < text.Length; i++)
+            {
+                if (text[i] == '{')
+                {
+                    depth++;
+                }
+                else if (text[i] == '}' && --depth == 0)
+                {
+                    return text.Substring(open + 1, i - open - 1);
+                }
+            }
+            return text.Substring(open + 1);
+        }
+
+        // Names declared at the top level: "float2 size;", "texture tex;", "sampler s = sampler_state {...};".
+        private static IEnumerable<string> Declarations(string text)
+        {
+            StringBuilder top = new StringBuilder();
+            int depth = 0;
+            foreach (char c in text)
+            {
+                if (c == '{')
+                {
+                    depth++;
+                }
+                else if (c == '}')
+                {
+                    depth--;
+                    if (depth == 0)
+                    {
+                        top.Append(';');
+                    }
+                }
+                else if (depth == 0)
+                {
+                    top.Append(c);
+                }
+            }
+            List<string> names = new List<string>();
+            foreach (string statement in top.ToString().Split(';'))
+            {
+                string s = statement.Split('=')[0].Split(':')[0];
+                if (s.Contains("(") || Regex.IsMatch(s, @"^\s*(technique\w*|struct|typedef)\b"))
+                {
+                    continue;
+                }
+                string[] parts = s.Split(',');
+                for (int i = 0; i < parts.Length; i++)
+                {
+                    string part = Regex.Replace(parts[i], @"<[^>]*>|\[[^\]]*\]", " ");
+                    string[] words = part.Split(new[] { ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+                    if (words.Length >= (i == 0 ? 2 : 1) && Regex.IsMatch(words[words.Length - 1], @"^[A-Za-z_]\w*$"))
+                    {
+                        names.Add(words[words.Length - 1]);
+                    }
+                }
+            }
+            return names;
+        }
+    }
+
+    public class EffectTechnique
+    {
+        internal EffectTechnique(string name, EffectPassCollection passes)
+        {
+            Name = name;
+            Passes = passes;
+        }
+
+        public string Name { get; private set; }
+        public EffectPassCollection Passes { get; private set; }
+    }
+
+    public class EffectPass
+    {
+        internal EffectPass(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; private set; }
+
+        public void Apply()
+        {
+        }
+    }
+
+    public class EffectParameter
+    {
+        internal EffectParameter(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; private set; }
+
+        internal object Value { get; private set; }
+
+        public void SetValue(float value) { Value = value; }
+        public void SetValue(Vector2 value) { Value = value; }
+        public void SetValue(Vector3 value) { Value = value; }
+        public void SetValue(Texture2D value) { Value = value; }
+        public void SetValue(Matrix value) { Value = value; }
+        public void SetValue(bool value) { Value = value; }
+        public void SetValue(int value) { Value = value; }
+    }
+
+    public class EffectTechniqueCollection : IEnumerable<EffectTechnique>
+    {
+        private readonly List<EffectTechnique> techniques;
+
+        internal EffectTechniqueCollection(List<EffectTechnique> techniques)
+        {
+            this.techniques = techniques;
+        }
+
+        public int Count { get { return techniques.Count; } }
+        public EffectTechnique this[int index] { get { return techniques[index]; } }
+        public EffectTechnique this[string name] { get { return techniques.FirstOrDefault(t => t.Name == name); } }
+
+        public IEnumerator<EffectTechnique> GetEnumerator() { return techniques.GetEnumerator(); }
+        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+    }
+
+    public class EffectPassCollection : IEnumerable<EffectPass>
+    {
+        private readonly List<EffectPass> passes;
+
+        internal EffectPassCollection(List<EffectPass> passes)
+        {
+            this.passes = passes;
+        }
+
+        public int Count { get { return passes.Count; } }
+        public EffectPass this[int index] { get { return passes[index]; } }
+        public EffectPass this[string name] { get { return passes.FirstOrDefault(p => p.Name == name); } }
+
+        public IEnumerator<EffectPass> GetEnumerator() { return passes.GetEnumerator(); }
+        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+    }
+
+    public class EffectParameterCollection
+    {
+        private readonly Dictionary<string, EffectParameter> parameters = new Dictionary<string, EffectParameter>();
+
+        internal EffectParameterCollection(IEnumerable<string> names)
+        {
+            foreach (string name in names)
+            {
+                parameters[name] = new EffectParameter(name);
+            }
+        }
+
+        public EffectParameter this[string name]
+        {
+            get
+            {
+                EffectParameter parameter;
+                return name != null && parameters.TryGetValue(name, out parameter) ? parameter : null;
+            }
+        }
+    }
+}

@@ -1,0 +1,486 @@
+// Stand-in for the XNA Framework 4.0: Game, its components, GameTime, GameWindow and
+// GraphicsDeviceManager. Run() drives the game from a Windows Forms timer on the UI thread.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Runtime.ExceptionServices;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace Microsoft.Xna.Framework
+{
+    public class GameTime
+    {
+        public GameTime()
+            : this(TimeSpan.Zero, TimeSpan.Zero)
+        {
+        }
+
+        public GameTime(TimeSpan totalGameTime, TimeSpan elapsedGameTime)
+        {
+            TotalGameTime = totalGameTime;
+            ElapsedGameTime = elapsedGameTime;
+        }
+
+        public TimeSpan TotalGameTime { get; private set; }
+        public TimeSpan ElapsedGameTime { get; private set; }
+    }
+
+    public class GameWindow
+    {
+        private string title = AppDomain.CurrentDomain.FriendlyName.Replace(".exe", "");
+        private System.Windows.Forms.Form form;
+
+        internal GameWindow()
+        {
+        }
+
+        public string Title
+        {
+            get
+            {
+                return title;
+            }
+            set
+            {
+                title = value ?? "";
+                if (form != null)
+                {
+                    form.Text = title;
+                }
+            }
+        }
+
+        internal System.Windows.Forms.Form Form
+        {
+            get
+            {
+                return form;
+            }
+            set
+            {
+                form = value;
+                if (form != null)
+                {
+                    form.Text = title;
+                }
+            }
+        }
+    }
+
+    public class GameComponent
+    {
+        public GameComponent(Game game)
+        {
+            Game = game;
+            Enabled = true;
+        }
+
+        public Game Game { get; private set; }
+        public bool Enabled { get; set; }
+
+        public virtual void Initialize()
+        {
+        }
+
+        public virtual void Update(GameTime gameTime)
+        {
+        }
+    }
+
+    public class DrawableGameComponent : GameComponent
+    {
+        public DrawableGameComponent(Game game)
+            : base(game)
+        {
+            Visible = true;
+        }
+
+        public GraphicsDevice GraphicsDevice { get { return Game.GraphicsDevice; } }
+        public bool Visible { get; set; }
+
+        public override void Initialize()
+        {
+            base.Initialize();
+            LoadContent();
+        }
+
+        public virtual void Draw(GameTime gameTime)
+        {
+        }
+
+        protected virtual void LoadContent()
+        {
+        }
+
+        protected virtual void UnloadContent()
+        {
+        }
+
+        internal void Unload()
+        {
+            UnloadContent();
+        }
+    }
+
+    public class GameComponentCollection : IEnumerable<GameComponent>
+    {
+        private readonly List<GameComponent> components = new List<GameComponent>();
+        private readonly Game game;
+
+        internal GameComponentCollection(Game game)
+        {
+            this.game = game;
+        }
+
+        public int Count { get { return components.Count; } }
+
+        // A component added after the game has initialized its components is initialized at once.
+        public void Add(GameComponent item)
+        {
+            if (item == null)
+            {
+                throw new ArgumentNullException("item");
+            }
+            components.Add(item);
+            if (game.ComponentsInitialized)
+            {
+                item.Initialize();
+            }
+        }
+
+        public bool Remove(GameComponent item)
+        {
+            return components.Remove(item);
+        }
+
+        public IEnumerator<GameComponent> GetEnumerator()
+        {
+            return components.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+
+        internal GameComponent[] Snapshot()
+        {
+            return components.ToArray();
+        }
+    }
+
+    public class GraphicsDeviceManager
+    {
+        private readonly Game game;
+
+        // Registers itself with the game, which sizes its device from the preferred back buffer size.
+        public GraphicsDeviceManager(Game game)
+        {
+            if (game == null)
+            {
+                throw new ArgumentNullException("game");
+            }
+            this.game = game;
+            PreferredBackBufferWidth = 800;
+            PreferredBackBufferHeight = 480;
+            game.GraphicsManager = this;
+        }
+
+        public int PreferredBackBufferWidth { get; set; }
+        public int PreferredBackBufferHeight { get; set; }
+
+        public void ApplyChanges()
+        {
+            game.ApplyBackBufferSize();
+        }
+    }
+
+    public class Game : IDisposable
+    {
+        private static readonly TimeSpan FrameTime = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
+        private static readonly TimeSpan MaxElapsed = TimeSpan.FromMilliseconds(500);
+        private GameForm form;
+        private System.Windows.Forms.Timer timer;
+        private readonly Stopwatch clock = new Stopwatch();
+        private TimeSpan total, last;
+        private bool initialized, ticking, exitRequested, exitRaised, disposed, mouseVisible;
+        private Exception failure;
+
+        public Game()
+        {
+            Window = new GameWindow();
+            Components = new GameComponentCollection(this);
+            Content = new ContentManager(new Services(this));
+        }
+
+        public event EventHandler<EventArgs> Exiting;
+
+        public ContentManager Content { get; private set; }
+        public GraphicsDevice GraphicsDevice { get; private set; }
+        public GameComponentCollection Components { get; private set; }
+        public GameWindow Window { get; private set; }
+
+        public bool IsMouseVisible
+        {
+            get
+            {
+                return mouseVisible;
+            }
+            set
+            {
+                mouseVisible = value;
+                if (form != null)
+                {
+                    form.UpdateCursor();
+                }
+            }
+        }
+
+        internal GraphicsDeviceManager GraphicsManager { get; set; }
+        internal bool ComponentsInitialized { get; private set; }
+
+        public void Run()
+        {
+            if (form != null)
+            {
+                throw new InvalidOperationException("The game is already running.");
+            }
+            CreateDevice();
+            form = new GameForm(this);
+            Window.Form = form;
+            Input.Mouse.Window = form;
+            form.FormClosed += delegate
+            {
+                if (failure == null)
+                {
+                    RaiseExiting();
+                }
+            };
+            try
+            {
+                if (!initialized)
+                {
+                    initialized = true;
+                    Initialize();
+                }
+                if (exitRequested)
+                {
+                    RaiseExiting();
+                }
+                else
+                {
+                    timer = new System.Windows.Forms.Timer { Interval = 16 };
+                    timer.Tick += Tick;
+                    clock.Restart();
+                    last = TimeSpan.Zero;
+                    timer.Start();
+                    System.Windows.Forms.Application.Run(form);
+                    timer.Dispose();
+                }
+                foreach (GameComponent component in Components.Snapshot())
+                {
+                    DrawableGameComponent drawable = component as DrawableGameComponent;
+                    if (drawable != null)
+                    {
+                        drawable.Unload();
+                    }
+                }
+                UnloadContent();
+            }
+            finally
+            {
+                Input.Mouse.Window = null;
+                Window.Form = null;
+                form.Dispose();
+                form = null;
+            }
+            if (failure != null)
+            {
+                ExceptionDispatchInfo.Capture(failure).Throw();
+            }
+        }
+
+        // For tests and hosts without a window: the first call creates the device and initializes the
+        // game; every call runs one Update and one Draw with an elapsed time of 1/60 s.
+        public void RunOneFrame()
+        {
+            CreateDevice();
+            if (!initialized)
+            {
+                initialized = true;
+                Initialize();
+            }
+            Step(FrameTime);
+        }
+
+        public void Exit()
+        {
+            exitRequested = true;
+            if (form == null)
+            {
+                RaiseExiting();
+            }
+            else if (form.Visible)
+            {
+                form.Close();
+            }
+        }
+
+        public void Dispose()
+        {
+            if (disposed)
+            {
+                return;
+            }
+            disposed = true;
+            Content.Unload();
+            if (form != null)
+            {
+                form.Dispose();
+            }
+            if (GraphicsDevice != null)
+            {
+                GraphicsDevice.BackBuffer.Dispose();
+            }
+        }
+
+        protected virtual void Initialize()
+        {
+            foreach (GameComponent component in Components.Snapshot())
+            {
+                component.Initialize();
+            }
+            ComponentsInitialized = true;
+            LoadContent();
+        }
+
+        protected virtual void LoadContent()
+        {
+        }
+
+        protected virtual void UnloadContent()
+        {
+        }
+
+        protected virtual void Update(GameTime gameTime)
+        {
+            foreach (GameComponent component in Components.Snapshot())
+            {
+                if (component.Enabled)
+                {
+                    component.Update(gameTime);
+                }
+            }
+        }
+
+        protected virtual void Draw(GameTime gameTime)
+        {
+            foreach (GameComponent component in Components.Snapshot())
+            {
+                DrawableGameComponent drawable = component as DrawableGameComponent;
+                if (drawable != null && drawable.Visible)
+                {
+                    drawable.Draw(gameTime);
+                }
+            }
+        }
+
+        protected virtual void OnExiting(object sender, EventArgs args)
+        {
+            EventHandler<EventArgs> handler = Exiting;
+            if (handler != null)
+            {
+                handler(sender, args);
+            }
+        }
+
+        internal void ApplyBackBufferSize()
+        {
+            if (GraphicsDevice != null)
+            {
+                GraphicsDevice.Resize(GraphicsManager.PreferredBackBufferWidth, GraphicsManager.PreferredBackBufferHeight);
+                if (form != null)
+                {
+                    form.ClientSize = new System.Drawing.Size(GraphicsManager.PreferredBackBufferWidth, GraphicsManager.PreferredBackBufferHeight);
+                }
+            }
+        }
+
+        private void CreateDevice()
+        {
+            if (GraphicsDevice == null)
+            {
+                GraphicsDevice = GraphicsManager == null ? new GraphicsDevice(800, 480)
+                    : new GraphicsDevice(GraphicsManager.PreferredBackBufferWidth, GraphicsManager.PreferredBackBufferHeight);
+            }
+        }
+
+        private void Step(TimeSpan elapsed)
+        {
+            total += elapsed;
+            GameTime gameTime = new GameTime(total, elapsed);
+            Update(gameTime);
+            if (!exitRequested || form == null)
+            {
+                Draw(gameTime);
+            }
+        }
+
+        // Skips ticks that arrive while one is still running (modal dialogs keep the timer firing).
+        private void Tick(object sender, EventArgs e)
+        {
+            if (ticking || exitRequested)
+            {
+                return;
+            }
+            ticking = true;
+            try
+            {
+                TimeSpan now = clock.Elapsed, elapsed = now - last;
+                last = now;
+                Step(elapsed > MaxElapsed ? MaxElapsed : elapsed);
+                if (!form.IsDisposed)
+                {
+                    form.Invalidate();
+                }
+            }
+            catch (Exception ex)
+            {
+                failure = ex;
+                exitRequested = true;
+                timer.Stop();
+                form.Close();
+            }
+            finally
+            {
+                ticking = false;
+            }
+        }
+
+        private void RaiseExiting()
+        {
+            if (!exitRaised)
+            {
+                exitRaised = true;
+                OnExiting(this, EventArgs.Empty);
+            }
+        }
+
+        private sealed class Services : IServiceProvider
+        {
+            private readonly Game game;
+
+            public Services(Game game)
+            {
+                this.game = game;
+            }
+
+            public object GetService(Type serviceType)
+            {
+                return serviceType == typeof(GraphicsDevice) ? game.GraphicsDevice : (serviceType.IsInstanceOfType(game) ? (object)game : null);
+            }
+        }
+    }
+}

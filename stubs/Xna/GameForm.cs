@@ -1,0 +1,146 @@
+// Stand-in for the XNA Framework 4.0: the game window, a Windows Forms form that shows the back
+// buffer and feeds Keyboard and Mouse from its events.
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+using Microsoft.Xna.Framework.Input;
+using WinKeys = System.Windows.Forms.Keys;
+using XnaKeys = Microsoft.Xna.Framework.Input.Keys;
+
+namespace Microsoft.Xna.Framework
+{
+    internal sealed class GameForm : Form
+    {
+        private readonly Game game;
+        private bool cursorHidden, mouseInside;
+
+        public GameForm(Game game)
+        {
+            this.game = game;
+            SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.OptimizedDoubleBuffer, true);
+            DoubleBuffered = true;
+            FormBorderStyle = FormBorderStyle.FixedSingle;
+            MaximizeBox = false;
+            StartPosition = FormStartPosition.CenterScreen;
+            Bitmap backBuffer = game.GraphicsDevice.BackBuffer;
+            ClientSize = new Size(backBuffer.Width, backBuffer.Height);
+        }
+
+        public void UpdateCursor()
+        {
+            bool hide = mouseInside && !game.IsMouseVisible;
+            if (hide != cursorHidden)
+            {
+                cursorHidden = hide;
+                if (hide)
+                {
+                    Cursor.Hide();
+                }
+                else
+                {
+                    Cursor.Show();
+                }
+            }
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            Bitmap backBuffer = game.GraphicsDevice.BackBuffer;
+            e.Graphics.CompositingMode = CompositingMode.SourceCopy;
+            e.Graphics.InterpolationMode = InterpolationMode.NearestNeighbor;
+            e.Graphics.DrawImage(backBuffer, new System.Drawing.Rectangle(0, 0, backBuffer.Width, backBuffer.Height));
+        }
+
+        protected override void OnPaintBackground(PaintEventArgs e)
+        {
+        }
+
+        // Arrows, Tab and Enter reach the game instead of moving the focus.
+        protected override bool IsInputKey(WinKeys keyData)
+        {
+            return true;
+        }
+
+        protected override bool ProcessDialogKey(WinKeys keyData)
+        {
+            return false;
+        }
+
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            Keyboard.SetKey(Map(e.KeyCode), true);
+            e.Handled = true;
+            base.OnKeyDown(e);
+        }
+
+        protected override void OnKeyUp(KeyEventArgs e)
+        {
+            XnaKeys key = Map(e.KeyCode);
+            Keyboard.SetKey(key, false);
+            if (e.KeyCode == WinKeys.ShiftKey || e.KeyCode == WinKeys.ControlKey || e.KeyCode == WinKeys.Menu)
+            {
+                Keyboard.SetKey(key + 1, false);
+            }
+            e.Handled = true;
+            base.OnKeyUp(e);
+        }
+
+        protected override void OnDeactivate(System.EventArgs e)
+        {
+            Keyboard.SetState(new KeyboardState());
+            base.OnDeactivate(e);
+        }
+
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            Mouse.Move(e.X, e.Y);
+            base.OnMouseMove(e);
+        }
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            Mouse.Move(e.X, e.Y);
+            Mouse.Button(e.Button, true);
+            base.OnMouseDown(e);
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            Mouse.Move(e.X, e.Y);
+            Mouse.Button(e.Button, false);
+            base.OnMouseUp(e);
+        }
+
+        protected override void OnMouseWheel(MouseEventArgs e)
+        {
+            Mouse.Wheel(e.Delta);
+            base.OnMouseWheel(e);
+        }
+
+        protected override void OnMouseEnter(System.EventArgs e)
+        {
+            mouseInside = true;
+            UpdateCursor();
+            base.OnMouseEnter(e);
+        }
+
+        protected override void OnMouseLeave(System.EventArgs e)
+        {
+            mouseInside = false;
+            UpdateCursor();
+            base.OnMouseLeave(e);
+        }
+
+        // The generic Shift, Control and Alt codes become the left-hand keys.
+        private static XnaKeys Map(WinKeys code)
+        {
+            switch (code)
+            {
+                case WinKeys.ShiftKey: return XnaKeys.LeftShift;
+                case WinKeys.ControlKey: return XnaKeys.LeftControl;
+                case WinKeys.Menu: return XnaKeys.LeftAlt;
+                default: return (XnaKeys)(int)code;
+            }
+        }
+    }
+}

@@ -1,0 +1,303 @@
+// Stand-in for the XNA Framework 4.0: the graphics device, textures and render targets, kept in
+// 32bpp premultiplied-ARGB System.Drawing bitmaps (the pixel format libgdiplus uses natively).
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+
+namespace Microsoft.Xna.Framework.Graphics
+{
+    public enum SurfaceFormat
+    {
+        Color, Bgr565, Bgra5551, Bgra4444, Alpha8, Single, Vector2, Vector4, HalfSingle, HalfVector2, HalfVector4
+    }
+
+    public enum DepthFormat
+    {
+        None, Depth16, Depth24, Depth24Stencil8
+    }
+
+    public enum PrimitiveType
+    {
+        TriangleList, TriangleStrip, LineList, LineStrip
+    }
+
+    public struct Viewport
+    {
+        internal Viewport(int x, int y, int width, int height)
+            : this()
+        {
+            X = x;
+            Y = y;
+            Width = width;
+            Height = height;
+        }
+
+        public int X { get; set; }
+        public int Y { get; set; }
+        public int Width { get; set; }
+        public int Height { get; set; }
+        public Rectangle Bounds { get { return new Rectangle(X, Y, Width, Height); } }
+    }
+
+    public struct VertexPositionTexture
+    {
+        public Vector3 Position;
+        public Vector2 TextureCoordinate;
+
+        public VertexPositionTexture(Vector3 position, Vector2 textureCoordinate)
+        {
+            Position = position;
+            TextureCoordinate = textureCoordinate;
+        }
+    }
+
+    public class GraphicsDevice
+    {
+        private RenderTarget2D target;
+
+        internal GraphicsDevice(int width, int height)
+        {
+            BackBuffer = Texture2D.NewBitmap(width, height);
+        }
+
+        internal Bitmap BackBuffer { get; private set; }
+
+        internal RenderTarget2D RenderTarget { get { return target; } }
+
+        internal Bitmap CurrentTarget { get { return target != null ? target.Bitmap : BackBuffer; } }
+
+        public Viewport Viewport
+        {
+            get
+            {
+                Bitmap b = CurrentTarget;
+                return new Viewport(0, 0, b.Width, b.Height);
+            }
+        }
+
+        public void Clear(Color color)
+        {
+            Texture2D.Fill(CurrentTarget, color.ToArgb());
+        }
+
+        public void SetRenderTarget(RenderTarget2D renderTarget)
+        {
+            if (renderTarget != null && renderTarget.Bitmap == null)
+            {
+                throw new ObjectDisposedException("RenderTarget2D");
+            }
+            target = renderTarget;
+        }
+
+        // Validates its arguments like the real call; no shader pipeline exists here, so nothing is drawn.
+        public void DrawUserIndexedPrimitives<T>(PrimitiveType primitiveType, T[] vertexData, int vertexOffset, int numVertices,
+            short[] indexData, int indexOffset, int primitiveCount) where T : struct
+        {
+            if (vertexData == null)
+            {
+                throw new ArgumentNullException("vertexData");
+            }
+            if (indexData == null)
+            {
+                throw new ArgumentNullException("indexData");
+            }
+            if (vertexOffset < 0 || numVertices <= 0 || vertexOffset + numVertices > vertexData.Length)
+            {
+                throw new ArgumentOutOfRangeException("numVertices");
+            }
+            int indexCount;
+            switch (primitiveType)
+            {
+                case PrimitiveType.TriangleList: indexCount = primitiveCount * 3; break;
+                case PrimitiveType.TriangleStrip: indexCount = primitiveCount + 2; break;
+                case PrimitiveType.LineList: indexCount = primitiveCount * 2; break;
+                default: indexCount = primitiveCount + 1; break;
+            }
+            if (primitiveCount <= 0 || indexOffset < 0 || indexOffset + indexCount > indexData.Length)
+            {
+                throw new ArgumentOutOfRangeException("primitiveCount");
+            }
+            for (int i = indexOffset; i < indexOffset + indexCount; i++)
+            {
+                if (indexData[i] < 0 || indexData[i] >= numVertices)
+                {
+                    throw new ArgumentOutOfRangeException("indexData");
+                }
+            }
+        }
+
+        public void GetBackBufferData<T>(T[] data) where T : struct
+        {
+            Texture2D.CopyPixels(BackBuffer, data, false);
+        }
+
+        internal void Resize(int width, int height)
+        {
+            if (width != BackBuffer.Width || height != BackBuffer.Height)
+            {
+                BackBuffer.Dispose();
+                BackBuffer = Texture2D.NewBitmap(width, height);
+            }
+        }
+    }
+
+    public abstract class Texture : IDisposable
+    {
+        public GraphicsDevice GraphicsDevice { get; internal set; }
+
+        public abstract void Dispose();
+    }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D(GraphicsDevice graphicsDevice, int width, int height)
+            : this(graphicsDevice, width, height, false, SurfaceFormat.Color)
+        {
+        }
+
+        public Texture2D(GraphicsDevice graphicsDevice, int width, int height, bool mipMap, SurfaceFormat format)
+        {
+            if (graphicsDevice == null)
+            {
+                throw new ArgumentNullException("graphicsDevice");
+            }
+            if (width <= 0 || height <= 0)
+            {
+                throw new ArgumentOutOfRangeException(width <= 0 ? "width" : "height");
+            }
+            GraphicsDevice = graphicsDevice;
+            Bitmap = NewBitmap(width, height);
+        }
+
+        // Wraps a premultiplied-ARGB bitmap: loaded content and rendered text.
+        internal Texture2D(GraphicsDevice graphicsDevice, Bitmap bitmap)
+        {
+            GraphicsDevice = graphicsDevice;
+            Bitmap = bitmap;
+        }
+
+        internal Bitmap Bitmap { get; private set; }
+
+        public int Width { get { return Live.Width; } }
+        public int Height { get { return Live.Height; } }
+        public Rectangle Bounds { get { return new Rectangle(0, 0, Width, Height); } }
+
+        private Bitmap Live
+        {
+            get
+            {
+                if (Bitmap == null)
+                {
+                    throw new ObjectDisposedException(GetType().Name);
+                }
+                return Bitmap;
+            }
+        }
+
+        public void SetData<T>(T[] data) where T : struct
+        {
+            CopyPixels(Live, data, true);
+        }
+
+        public void GetData<T>(T[] data) where T : struct
+        {
+            CopyPixels(Live, data, false);
+        }
+
+        public override void Dispose()
+        {
+            if (Bitmap != null)
+            {
+                Bitmap.Dispose();
+                Bitmap = null;
+            }
+        }
+
+        internal static Bitmap NewBitmap(int width, int height)
+        {
+            return new Bitmap(width, height, PixelFormat.Format32bppPArgb);
+        }
+
+        internal static BitmapData Lock(Bitmap bitmap)
+        {
+            return bitmap.LockBits(new System.Drawing.Rectangle(0, 0, bitmap.Width, bitmap.Height),
+                ImageLockMode.ReadWrite, PixelFormat.Format32bppPArgb);
+        }
+
+        internal static unsafe void Fill(Bitmap bitmap, uint argb)
+        {
+            BitmapData d = Lock(bitmap);
+            try
+            {
+                uint* first = (uint*)d.Scan0;
+                for (int x = 0; x < d.Width; x++)
+                {
+                    first[x] = argb;
+                }
+                for (int y = 1; y < d.Height; y++)
+                {
+                    Buffer.MemoryCopy(first, (byte*)first + y * d.Stride, d.Width * 4, d.Width * 4);
+                }
+            }
+            finally
+            {
+                bitmap.UnlockBits(d);
+            }
+        }
+
+        internal static unsafe void CopyPixels<T>(Bitmap bitmap, T[] data, bool write)
+        {
+            Color[] colors = (object)data as Color[];
+            if (data == null)
+            {
+                throw new ArgumentNullException("data");
+            }
+            if (colors == null)
+            {
+                throw new NotSupportedException("Only Color data is supported.");
+            }
+            if (colors.Length != bitmap.Width * bitmap.Height)
+            {
+                throw new ArgumentException("The array must hold exactly Width * Height elements.", "data");
+            }
+            BitmapData d = Lock(bitmap);
+            try
+            {
+                int i = 0;
+                for (int y = 0; y < d.Height; y++)
+                {
+                    uint* row = (uint*)((byte*)d.Scan0 + y * d.Stride);
+                    for (int x = 0; x < d.Width; x++, i++)
+                    {
+                        if (write)
+                        {
+                            row[x] = colors[i].ToArgb();
+                        }
+                        else
+                        {
+                            colors[i] = Color.FromArgb(row[x]);
+                        }
+                    }
+                }
+            }
+            finally
+            {
+                bitmap.UnlockBits(d);
+            }
+        }
+    }
+
+    public class RenderTarget2D : Texture2D
+    {
+        public RenderTarget2D(GraphicsDevice graphicsDevice, int width, int height)
+            : base(graphicsDevice, width, height)
+        {
+        }
+
+        public RenderTarget2D(GraphicsDevice graphicsDevice, int width, int height, bool mipMap,
+            SurfaceFormat preferredFormat, DepthFormat preferredDepthFormat)
+            : base(graphicsDevice, width, height, mipMap, preferredFormat)
+        {
+        }
+    }
+}

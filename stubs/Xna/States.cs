@@ -1,0 +1,97 @@
+// Stand-in for the XNA Framework 4.0: sprite enums and render states. Only BlendState and the
+// wrap/clamp choice of SamplerState change what is drawn; the others are placeholders.
+using System;
+
+namespace Microsoft.Xna.Framework.Graphics
+{
+    public enum SpriteSortMode
+    {
+        Deferred, Immediate, Texture, BackToFront, FrontToBack
+    }
+
+    [Flags]
+    public enum SpriteEffects
+    {
+        None = 0,
+        FlipHorizontally = 1,
+        FlipVertically = 2
+    }
+
+    public enum Blend
+    {
+        One, Zero, SourceColor, InverseSourceColor, SourceAlpha, InverseSourceAlpha,
+        DestinationColor, InverseDestinationColor, DestinationAlpha, InverseDestinationAlpha
+    }
+
+    public class BlendState
+    {
+        private Blend colorSource = Blend.One, colorDestination = Blend.Zero, alphaSource = Blend.One, alphaDestination = Blend.Zero;
+        private bool builtIn;
+
+        public static readonly BlendState Opaque = BuiltIn(Blend.One, Blend.Zero);
+        public static readonly BlendState AlphaBlend = BuiltIn(Blend.One, Blend.InverseSourceAlpha);
+        public static readonly BlendState Additive = BuiltIn(Blend.SourceAlpha, Blend.One);
+        public static readonly BlendState NonPremultiplied = BuiltIn(Blend.SourceAlpha, Blend.InverseSourceAlpha);
+
+        public Blend ColorSourceBlend { get { return colorSource; } set { colorSource = Check(value); } }
+        public Blend ColorDestinationBlend { get { return colorDestination; } set { colorDestination = Check(value); } }
+        public Blend AlphaSourceBlend { get { return alphaSource; } set { alphaSource = Check(value); } }
+        public Blend AlphaDestinationBlend { get { return alphaDestination; } set { alphaDestination = Check(value); } }
+
+        private static BlendState BuiltIn(Blend source, Blend destination)
+        {
+            BlendState state = new BlendState
+            {
+                ColorSourceBlend = source, AlphaSourceBlend = source,
+                ColorDestinationBlend = destination, AlphaDestinationBlend = destination
+            };
+            state.builtIn = true;
+            return state;
+        }
+
+        private Blend Check(Blend value)
+        {
+            if (builtIn)
+            {
+                throw new InvalidOperationException("The built-in blend states cannot be changed.");
+            }
+            return value;
+        }
+    }
+
+    public class SamplerState
+    {
+        public static readonly SamplerState PointClamp = new SamplerState(false);
+        public static readonly SamplerState LinearClamp = new SamplerState(false);
+        public static readonly SamplerState PointWrap = new SamplerState(true);
+        public static readonly SamplerState LinearWrap = new SamplerState(true);
+
+        private SamplerState(bool wrap)
+        {
+            Wrap = wrap;
+        }
+
+        internal bool Wrap { get; private set; }
+    }
+
+    public class DepthStencilState
+    {
+        public static readonly DepthStencilState None = new DepthStencilState();
+        public static readonly DepthStencilState Default = new DepthStencilState();
+        public static readonly DepthStencilState DepthRead = new DepthStencilState();
+
+        private DepthStencilState()
+        {
+        }
+    }
+
+    public class RasterizerState
+    {
+        public static readonly RasterizerState CullNone = new RasterizerState();
+        public static readonly RasterizerState CullCounterClockwise = new RasterizerState();
+
+        private RasterizerState()
+        {
+        }
+    }
+}
