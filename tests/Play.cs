@@ -36,7 +36,7 @@ namespace platformer01.Tests
             {
                 if (game == null)
                 {
-                    Environment.CurrentDirectory = Path.GetDirectoryName(typeof(Game1).Assembly.Location);
+                    Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
                     Console.SetIn(new TypedConsole());
                     game = new Game1(new string[0]);
                     game.RunOneFrame();
@@ -122,9 +122,9 @@ namespace platformer01.Tests
             {
                 put(Tile(160, 608, 13));
             }
-            foreach (string t in tiles)
+            foreach (string t in string.Concat(tiles).Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries))
             {
-                put(t);
+                put(t + "\n");
             }
             for (int i = 0; i < grid.Length; i++)
             {
@@ -142,6 +142,8 @@ namespace platformer01.Tests
             Game.camera.pos = Vector2.Zero;
             Game.camera.Zoom = 1;
             Player.NoClip = false;
+            Player.IsOnCart = false;
+            Player.over_ride_moveSpeed = 0;
             if (Tiles.EditMode)
             {
                 Tiles.EditMode = false;

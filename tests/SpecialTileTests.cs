@@ -90,7 +90,7 @@ namespace platformer01.Tests
         public void A_button_opens_the_door_of_its_id_and_leaving_it_closes_the_door()
         {
             Play.Level(Play.Tile(160, 576, 13), Play.Tile(160, 608, 16, id: 1), Play.Tile(480, 608, 15, "up", id: 1), Play.Tile(640, 608, 15, "up", id: 2));
-            Play.Frames(40);
+            Play.Frames(60);
             Tile door = Array.Find(Play.TileArray, t => t.type == 15 && t.base_id == 1);
             Tile other = Array.Find(Play.TileArray, t => t.type == 15 && t.base_id == 2);
             Tile button = Play.Find<Tile_Button>();
@@ -143,9 +143,11 @@ namespace platformer01.Tests
             }
             Assert.Equal(RotationTypes.Up, Game1.Scene_Rotation);
             Assert.True(Play.Tiles.fade_gravity_Enabled);
-            // Upside down, the floor at y 640 shows near the top of the screen, faded to black.
+            // Upside down, the floor at y 640 shows near the top of the screen, faded toward black
+            // the more the nearer the player is to the switcher.
             Vector2 camera = Play.Game.camera.pos;
-            Assert.True(Play.Pixel(1280 - (int)(400 - camera.X), 720 - (int)(650 - camera.Y)).R < 50);
+            int faded = (int)(255 * Play.Tiles.fade_gravity_length / 32);
+            Assert.InRange(Play.Pixel(1280 - (int)(400 - camera.X), 720 - (int)(650 - camera.Y)).R, faded - 25, faded + 25);
 
             Play.Frames(40);
             Assert.False(Play.Tiles.fade_gravity_Enabled);

@@ -200,11 +200,12 @@ namespace Microsoft.Xna.Framework
     public class Game : IDisposable
     {
         private static readonly TimeSpan FrameTime = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
-        private static readonly TimeSpan MaxElapsed = TimeSpan.FromMilliseconds(500);
+        private const int MaxUpdates = 5;
+        public static System.Collections.Generic.List<double> DebugDeltas = new System.Collections.Generic.List<double>();
         private GameForm form;
         private System.Windows.Forms.Timer timer;
         private readonly Stopwatch clock = new Stopwatch();
-        private TimeSpan total, last;
+        private TimeSpan total, last, owed;
         private bool initialized, ticking, exitRequested, exitRaised, disposed, mouseVisible;
         private Exception failure;
 
@@ -271,10 +272,12 @@ namespace Microsoft.Xna.Framework
                 }
                 else
                 {
-                    timer = new System.Windows.Forms.Timer { Interval = 16 };
+                    // Mono's timer fires about 33 times a second at 16 ms; at 1 ms it fires every
+                    // 15.5 ms or so, and Tick keeps the updates at 60 a second.
+                    timer = new System.Windows.Forms.Timer { Interval = 10 };
                     timer.Tick += Tick;
                     clock.Restart();
-                    last = TimeSpan.Zero;
+                    last = owed = TimeSpan.Zero;
                     timer.Start();
                     System.Windows.Forms.Application.Run(form);
                     timer.Dispose();
@@ -312,7 +315,7 @@ namespace Microsoft.Xna.Framework
                 initialized = true;
                 Initialize();
             }
-            Step(FrameTime);
+            Step(1);
         }
 
         public void Exit()
@@ -417,18 +420,26 @@ namespace Microsoft.Xna.Framework
             }
         }
 
-        private void Step(TimeSpan elapsed)
+        // Runs the given number of fixed 1/60 s updates, then one draw.
+        private void Step(int updates)
         {
-            total += elapsed;
-            GameTime gameTime = new GameTime(total, elapsed);
-            Update(gameTime);
-            if (!exitRequested || form == null)
+            GameTime gameTime = null;
+            for (int i = 0; i < updates; i++)
             {
-                Draw(gameTime);
+                total += FrameTime;
+                gameTime = new GameTime(total, FrameTime);
+                Update(gameTime);
+                if (exitRequested && form != null)
+                {
+                    return;
+                }
             }
+            Draw(gameTime);
         }
 
         // Skips ticks that arrive while one is still running (modal dialogs keep the timer firing).
+        // Like XNA's fixed time step, each tick runs one update for every 1/60 s that has passed (at
+        // most five; a longer backlog is dropped) and then draws once.
         private void Tick(object sender, EventArgs e)
         {
             if (ticking || exitRequested)
@@ -438,9 +449,16 @@ namespace Microsoft.Xna.Framework
             ticking = true;
             try
             {
-                TimeSpan now = clock.Elapsed, elapsed = now - last;
+                TimeSpan now = clock.Elapsed;
+                DebugDeltas.Add((now - last).TotalMilliseconds);
+                owed += now - last;
                 last = now;
-                Step(elapsed > MaxElapsed ? MaxElapsed : elapsed);
+                int updates = (int)Math.Min(MaxUpdates, owed.Ticks / FrameTime.Ticks);
+                if (updates > 0)
+                {
+                    owed = updates == MaxUpdates ? TimeSpan.Zero : owed - TimeSpan.FromTicks(updates * FrameTime.Ticks);
+                    Step(updates);
+                }
                 if (!form.IsDisposed)
                 {
                     form.Invalidate();
