@@ -133,7 +133,7 @@ namespace platformer01.Tests
                     grid[i] = Tile(i / 128 * 32, i % 128 * 32, 0);
                 }
             }
-            string path = Path.Combine(Path.GetTempPath(), "platformer01_test.tile");
+            string path = Temp("test");
             File.WriteAllText(path, string.Concat(grid));
 
             Keyboard.SetState(new KeyboardState());
@@ -166,6 +166,14 @@ namespace platformer01.Tests
             Color[] data = new Color[Game1.window_width * Game1.window_height];
             Game.GraphicsDevice.GetBackBufferData(data);
             return data[y * Game1.window_width + x];
+        }
+
+        /// <summary>
+        /// The pixel that shows a point of the world, with the scene upright and not zoomed.
+        /// </summary>
+        public static Color WorldPixel(int x, int y)
+        {
+            return Pixel(x - (int)Game.camera.pos.X, y - (int)Game.camera.pos.Y);
         }
 
         public static Tile At(int x, int y)
@@ -201,6 +209,14 @@ namespace platformer01.Tests
             {
                 Console.SetOut(stdout);
             }
+        }
+
+        /// <summary>
+        /// A level file of this test run, apart from those of any other run.
+        /// </summary>
+        public static string Temp(string name)
+        {
+            return Path.Combine(Path.GetTempPath(), "platformer01_" + name + System.Diagnostics.Process.GetCurrentProcess().Id + ".tile");
         }
     }
 }

@@ -19,9 +19,9 @@ namespace platformer01.Tests
             Assert.Equal(160, Play.Player.pos.X);
             Assert.InRange(Play.Player.pos.Y, 607, 609);
             // The player is white on the black scene, standing on the white floor.
-            Assert.True(Play.Pixel(176, 624).R > 200);
-            Assert.True(Play.Pixel(176, 560).R < 50);
-            Assert.True(Play.Pixel(400, 650).R > 200);
+            Assert.True(Play.WorldPixel(176, 624).R > 200);
+            Assert.True(Play.WorldPixel(176, 560).R < 50);
+            Assert.True(Play.WorldPixel(400, 650).R > 200);
         }
 
         [Fact]

@@ -23,7 +23,7 @@ namespace platformer01.Tests
                 Play.Tile(608, 576, 22, "down"),
                 Play.Tile(640, 576, 0, bg: 3));
 
-            string path = Path.Combine(Path.GetTempPath(), "platformer01_saved.tile");
+            string path = Play.Temp("saved");
             File.Delete(path);
             Play.Type("savelevel-" + path, "writing level data to file '" + path + "'");
             Play.Level();
@@ -55,7 +55,7 @@ namespace platformer01.Tests
         public void Each_liquid_keeps_its_kind_through_a_save_and_a_load()
         {
             Play.Level(Play.Tile(320, 576, 14, index: 0), Play.Tile(352, 576, 14, index: 1), Play.Tile(384, 576, 14, index: 2));
-            string path = Path.Combine(Path.GetTempPath(), "platformer01_liquids.tile");
+            string path = Play.Temp("liquids");
             Play.Type("savelevel-" + path, "writing level data to file '" + path + "'");
             Play.Tiles.ReadWorldFromFile(path);
 

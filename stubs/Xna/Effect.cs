@@ -1,5 +1,5 @@
 // Stand-in for the XNA Framework 4.0: Effect, read from the .fx source text. Techniques, passes and
-// parameters are found by name; values are stored, and no shader runs.
+// parameters are found by name and parameter values are kept; no shader runs.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,14 +13,12 @@ namespace Microsoft.Xna.Framework.Graphics
     {
         internal Effect(string source)
         {
-            string text = Regex.Replace(source, @"//[^\n]*|/\*.*?\*/", " ", RegexOptions.Singleline);
-            text = Regex.Replace(text, @"^\s*#[^\n]*", " ", RegexOptions.Multiline);
+            string text = Regex.Replace(source, @"//[^\n]*|/\*.*?\*/|^\s*#[^\n]*", " ", RegexOptions.Singleline | RegexOptions.Multiline);
             List<EffectTechnique> techniques = new List<EffectTechnique>();
             foreach (Match m in Regex.Matches(text, @"\btechnique\w*\s+(\w+)[^{;]*\{"))
             {
-                string body = Block(text, m.Index + m.Length - 1);
                 List<EffectPass> passes = new List<EffectPass>();
-                foreach (Match p in Regex.Matches(body, @"\bpass\s+(\w+)"))
+                foreach (Match p in Regex.Matches(Block(text, m.Index + m.Length - 1), @"\bpass\s+(\w+)"))
                 {
                     passes.Add(new EffectPass(p.Groups[1].Value));
                 }
@@ -35,21 +33,15 @@ namespace Microsoft.Xna.Framework.Graphics
         public EffectTechnique CurrentTechnique { get; set; }
         public EffectParameterCollection Parameters { get; private set; }
 
-        public void Dispose()
-        {
-        }
+        public void Dispose() { }
 
         // The text inside the braces that open at 'open'.
         private static string Block(string text, int open)
         {
-            int depth = 0;
-            for (int i = open; i < text.Length; i++)
+            for (int i = open, depth = 0; i < text.Length; i++)
             {
-                if (text[i] == '{')
-                {
-                    depth++;
-                }
-                else if (text[i] == '}' && --depth == 0)
+                depth += text[i] == '{' ? 1 : text[i] == '}' ? -1 : 0;
+                if (depth == 0)
                 {
                     return text.Substring(open + 1, i - open - 1);
                 }
@@ -57,34 +49,19 @@ namespace Microsoft.Xna.Framework.Graphics
             return text.Substring(open + 1);
         }
 
-        // Names declared at the top level: "float2 size;", "texture tex;", "sampler s = sampler_state {...};".
+        // Names declared outside all braces: "float2 size;", "texture a, b;", "sampler s = sampler_state {...};".
         private static IEnumerable<string> Declarations(string text)
         {
             StringBuilder top = new StringBuilder();
             int depth = 0;
             foreach (char c in text)
             {
-                if (c == '{')
-                {
-                    depth++;
-                }
-                else if (c == '}')
-                {
-                    depth--;
-                    if (depth == 0)
-                    {
-                        top.Append(';');
-                    }
-                }
-                else if (depth == 0)
-                {
-                    top.Append(c);
-                }
+                depth += c == '{' ? 1 : c == '}' ? -1 : 0;
+                top.Append(c == '}' && depth == 0 ? ';' : depth == 0 && c != '{' ? c : ' ');
             }
-            List<string> names = new List<string>();
             foreach (string statement in top.ToString().Split(';'))
             {
-                string s = statement.Split('=')[0].Split(':')[0];
+                string s = Regex.Replace(statement.Split('=')[0].Split(':')[0], @"<[^>]*>|\[[^\]]*\]", " ");
                 if (s.Contains("(") || Regex.IsMatch(s, @"^\s*(technique\w*|struct|typedef)\b"))
                 {
                     continue;
@@ -92,15 +69,13 @@ namespace Microsoft.Xna.Framework.Graphics
                 string[] parts = s.Split(',');
                 for (int i = 0; i < parts.Length; i++)
                 {
-                    string part = Regex.Replace(parts[i], @"<[^>]*>|\[[^\]]*\]", " ");
-                    string[] words = part.Split(new[] { ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+                    string[] words = parts[i].Split(new[] { ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
                     if (words.Length >= (i == 0 ? 2 : 1) && Regex.IsMatch(words[words.Length - 1], @"^[A-Za-z_]\w*$"))
                     {
-                        names.Add(words[words.Length - 1]);
+                        yield return words[words.Length - 1];
                     }
                 }
             }
-            return names;
         }
     }
 
@@ -125,9 +100,7 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public string Name { get; private set; }
 
-        public void Apply()
-        {
-        }
+        public void Apply() { }
     }
 
     public class EffectParameter
@@ -138,7 +111,6 @@ namespace Microsoft.Xna.Framework.Graphics
         }
 
         public string Name { get; private set; }
-
         internal object Value { get; private set; }
 
         public void SetValue(float value) { Value = value; }
@@ -152,47 +124,46 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class EffectTechniqueCollection : IEnumerable<EffectTechnique>
     {
-        private readonly List<EffectTechnique> techniques;
+        private readonly List<EffectTechnique> items;
 
-        internal EffectTechniqueCollection(List<EffectTechnique> techniques)
+        internal EffectTechniqueCollection(List<EffectTechnique> items)
         {
-            this.techniques = techniques;
+            this.items = items;
         }
 
-        public int Count { get { return techniques.Count; } }
-        public EffectTechnique this[int index] { get { return techniques[index]; } }
-        public EffectTechnique this[string name] { get { return techniques.FirstOrDefault(t => t.Name == name); } }
-
-        public IEnumerator<EffectTechnique> GetEnumerator() { return techniques.GetEnumerator(); }
+        public int Count { get { return items.Count; } }
+        public EffectTechnique this[int index] { get { return items[index]; } }
+        public EffectTechnique this[string name] { get { return items.FirstOrDefault(t => t.Name == name); } }
+        public IEnumerator<EffectTechnique> GetEnumerator() { return items.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 
     public class EffectPassCollection : IEnumerable<EffectPass>
     {
-        private readonly List<EffectPass> passes;
+        private readonly List<EffectPass> items;
 
-        internal EffectPassCollection(List<EffectPass> passes)
+        internal EffectPassCollection(List<EffectPass> items)
         {
-            this.passes = passes;
+            this.items = items;
         }
 
-        public int Count { get { return passes.Count; } }
-        public EffectPass this[int index] { get { return passes[index]; } }
-        public EffectPass this[string name] { get { return passes.FirstOrDefault(p => p.Name == name); } }
-
-        public IEnumerator<EffectPass> GetEnumerator() { return passes.GetEnumerator(); }
+        public int Count { get { return items.Count; } }
+        public EffectPass this[int index] { get { return items[index]; } }
+        public EffectPass this[string name] { get { return items.FirstOrDefault(p => p.Name == name); } }
+        public IEnumerator<EffectPass> GetEnumerator() { return items.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 
+    // Holds a parameter for every name declared in the effect's source; other names give null.
     public class EffectParameterCollection
     {
-        private readonly Dictionary<string, EffectParameter> parameters = new Dictionary<string, EffectParameter>();
+        private readonly Dictionary<string, EffectParameter> items = new Dictionary<string, EffectParameter>();
 
         internal EffectParameterCollection(IEnumerable<string> names)
         {
             foreach (string name in names)
             {
-                parameters[name] = new EffectParameter(name);
+                items[name] = new EffectParameter(name);
             }
         }
 
@@ -201,7 +172,7 @@ namespace Microsoft.Xna.Framework.Graphics
             get
             {
                 EffectParameter parameter;
-                return name != null && parameters.TryGetValue(name, out parameter) ? parameter : null;
+                return name != null && items.TryGetValue(name, out parameter) ? parameter : null;
             }
         }
     }

@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.ExceptionServices;
+using System.Windows.Forms;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 
@@ -30,7 +31,6 @@ namespace Microsoft.Xna.Framework
     public class GameWindow
     {
         private string title = AppDomain.CurrentDomain.FriendlyName.Replace(".exe", "");
-        private System.Windows.Forms.Form form;
 
         internal GameWindow()
         {
@@ -38,33 +38,17 @@ namespace Microsoft.Xna.Framework
 
         public string Title
         {
-            get
-            {
-                return title;
-            }
-            set
-            {
-                title = value ?? "";
-                if (form != null)
-                {
-                    form.Text = title;
-                }
-            }
+            get { return title; }
+            set { title = value ?? ""; Apply(); }
         }
 
-        internal System.Windows.Forms.Form Form
+        internal Form Form { get; set; }
+
+        internal void Apply()
         {
-            get
+            if (Form != null)
             {
-                return form;
-            }
-            set
-            {
-                form = value;
-                if (form != null)
-                {
-                    form.Text = title;
-                }
+                Form.Text = title;
             }
         }
     }
@@ -80,13 +64,8 @@ namespace Microsoft.Xna.Framework
         public Game Game { get; private set; }
         public bool Enabled { get; set; }
 
-        public virtual void Initialize()
-        {
-        }
-
-        public virtual void Update(GameTime gameTime)
-        {
-        }
+        public virtual void Initialize() { }
+        public virtual void Update(GameTime gameTime) { }
     }
 
     public class DrawableGameComponent : GameComponent
@@ -106,22 +85,10 @@ namespace Microsoft.Xna.Framework
             LoadContent();
         }
 
-        public virtual void Draw(GameTime gameTime)
-        {
-        }
-
-        protected virtual void LoadContent()
-        {
-        }
-
-        protected virtual void UnloadContent()
-        {
-        }
-
-        internal void Unload()
-        {
-            UnloadContent();
-        }
+        public virtual void Draw(GameTime gameTime) { }
+        protected virtual void LoadContent() { }
+        protected virtual void UnloadContent() { }
+        internal void Unload() { UnloadContent(); }
     }
 
     public class GameComponentCollection : IEnumerable<GameComponent>
@@ -150,32 +117,17 @@ namespace Microsoft.Xna.Framework
             }
         }
 
-        public bool Remove(GameComponent item)
-        {
-            return components.Remove(item);
-        }
-
-        public IEnumerator<GameComponent> GetEnumerator()
-        {
-            return components.GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
-        }
-
-        internal GameComponent[] Snapshot()
-        {
-            return components.ToArray();
-        }
+        public bool Remove(GameComponent item) { return components.Remove(item); }
+        public IEnumerator<GameComponent> GetEnumerator() { return components.GetEnumerator(); }
+        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+        internal GameComponent[] Snapshot() { return components.ToArray(); }
     }
 
     public class GraphicsDeviceManager
     {
         private readonly Game game;
 
-        // Registers itself with the game, which sizes its device from the preferred back buffer size.
+        // Registers itself with the game, which makes its device at the preferred back buffer size.
         public GraphicsDeviceManager(Game game)
         {
             if (game == null)
@@ -191,20 +143,16 @@ namespace Microsoft.Xna.Framework
         public int PreferredBackBufferWidth { get; set; }
         public int PreferredBackBufferHeight { get; set; }
 
-        public void ApplyChanges()
-        {
-            game.ApplyBackBufferSize();
-        }
+        public void ApplyChanges() { game.ApplyBackBufferSize(); }
     }
 
     public class Game : IDisposable
     {
         private static readonly TimeSpan FrameTime = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
         private const int MaxUpdates = 5;
-        public static System.Collections.Generic.List<double> DebugDeltas = new System.Collections.Generic.List<double>();
-        private GameForm form;
-        private System.Windows.Forms.Timer timer;
         private readonly Stopwatch clock = new Stopwatch();
+        private GameForm form;
+        private Timer timer;
         private TimeSpan total, last, owed;
         private bool initialized, ticking, exitRequested, exitRaised, disposed, mouseVisible;
         private Exception failure;
@@ -225,18 +173,8 @@ namespace Microsoft.Xna.Framework
 
         public bool IsMouseVisible
         {
-            get
-            {
-                return mouseVisible;
-            }
-            set
-            {
-                mouseVisible = value;
-                if (form != null)
-                {
-                    form.UpdateCursor();
-                }
-            }
+            get { return mouseVisible; }
+            set { mouseVisible = value; if (form != null) form.UpdateCursor(); }
         }
 
         internal GraphicsDeviceManager GraphicsManager { get; set; }
@@ -248,54 +186,36 @@ namespace Microsoft.Xna.Framework
             {
                 throw new InvalidOperationException("The game is already running.");
             }
-            CreateDevice();
-            form = new GameForm(this);
-            Window.Form = form;
-            Input.Mouse.Window = form;
-            form.FormClosed += delegate
-            {
-                if (failure == null)
-                {
-                    RaiseExiting();
-                }
-            };
+            Start(true);
             try
             {
-                if (!initialized)
-                {
-                    initialized = true;
-                    Initialize();
-                }
                 if (exitRequested)
                 {
                     RaiseExiting();
                 }
                 else
                 {
-                    // Mono's timer fires about 33 times a second at 16 ms; at 1 ms it fires every
-                    // 15.5 ms or so, and Tick keeps the updates at 60 a second.
-                    timer = new System.Windows.Forms.Timer { Interval = 10 };
+                    // Mono fires this timer about 33 times a second; Tick still runs 60 updates a second.
+                    timer = new Timer { Interval = 16 };
                     timer.Tick += Tick;
                     clock.Restart();
                     last = owed = TimeSpan.Zero;
                     timer.Start();
-                    System.Windows.Forms.Application.Run(form);
+                    Application.Run(form);
                     timer.Dispose();
                 }
                 foreach (GameComponent component in Components.Snapshot())
                 {
-                    DrawableGameComponent drawable = component as DrawableGameComponent;
-                    if (drawable != null)
+                    if (component is DrawableGameComponent)
                     {
-                        drawable.Unload();
+                        ((DrawableGameComponent)component).Unload();
                     }
                 }
                 UnloadContent();
             }
             finally
             {
-                Input.Mouse.Window = null;
-                Window.Form = null;
+                Input.Mouse.Window = Window.Form = null;
                 form.Dispose();
                 form = null;
             }
@@ -305,16 +225,11 @@ namespace Microsoft.Xna.Framework
             }
         }
 
-        // For tests and hosts without a window: the first call creates the device and initializes the
-        // game; every call runs one Update and one Draw with an elapsed time of 1/60 s.
+        // For tests and hosts with no window: the first call makes the device and initializes the
+        // game; every call runs one Update and one Draw of 1/60 s.
         public void RunOneFrame()
         {
-            CreateDevice();
-            if (!initialized)
-            {
-                initialized = true;
-                Initialize();
-            }
+            Start(false);
             Step(1);
         }
 
@@ -333,19 +248,18 @@ namespace Microsoft.Xna.Framework
 
         public void Dispose()
         {
-            if (disposed)
+            if (!disposed)
             {
-                return;
-            }
-            disposed = true;
-            Content.Unload();
-            if (form != null)
-            {
-                form.Dispose();
-            }
-            if (GraphicsDevice != null)
-            {
-                GraphicsDevice.BackBuffer.Dispose();
+                disposed = true;
+                Content.Unload();
+                if (form != null)
+                {
+                    form.Dispose();
+                }
+                if (GraphicsDevice != null)
+                {
+                    GraphicsDevice.BackBuffer.Dispose();
+                }
             }
         }
 
@@ -359,13 +273,8 @@ namespace Microsoft.Xna.Framework
             LoadContent();
         }
 
-        protected virtual void LoadContent()
-        {
-        }
-
-        protected virtual void UnloadContent()
-        {
-        }
+        protected virtual void LoadContent() { }
+        protected virtual void UnloadContent() { }
 
         protected virtual void Update(GameTime gameTime)
         {
@@ -411,12 +320,32 @@ namespace Microsoft.Xna.Framework
             }
         }
 
-        private void CreateDevice()
+        // Makes the device (and the window), then initializes the game once.
+        private void Start(bool window)
         {
             if (GraphicsDevice == null)
             {
                 GraphicsDevice = GraphicsManager == null ? new GraphicsDevice(800, 480)
                     : new GraphicsDevice(GraphicsManager.PreferredBackBufferWidth, GraphicsManager.PreferredBackBufferHeight);
+            }
+            if (window)
+            {
+                form = new GameForm(this);
+                form.FormClosed += delegate
+                {
+                    if (failure == null)
+                    {
+                        RaiseExiting();
+                    }
+                };
+                Window.Form = form;
+                Window.Apply();
+                Input.Mouse.Window = form;
+            }
+            if (!initialized)
+            {
+                initialized = true;
+                Initialize();
             }
         }
 
@@ -437,9 +366,9 @@ namespace Microsoft.Xna.Framework
             Draw(gameTime);
         }
 
-        // Skips ticks that arrive while one is still running (modal dialogs keep the timer firing).
-        // Like XNA's fixed time step, each tick runs one update for every 1/60 s that has passed (at
-        // most five; a longer backlog is dropped) and then draws once.
+        // Skips ticks that come while one is still running (modal dialogs keep the timer firing).
+        // Like XNA's fixed time step, a tick runs one update for each 1/60 s that has passed (at most
+        // five; a longer backlog is dropped) and then draws once.
         private void Tick(object sender, EventArgs e)
         {
             if (ticking || exitRequested)
@@ -450,7 +379,6 @@ namespace Microsoft.Xna.Framework
             try
             {
                 TimeSpan now = clock.Elapsed;
-                DebugDeltas.Add((now - last).TotalMilliseconds);
                 owed += now - last;
                 last = now;
                 int updates = (int)Math.Min(MaxUpdates, owed.Ticks / FrameTime.Ticks);
@@ -458,10 +386,10 @@ namespace Microsoft.Xna.Framework
                 {
                     owed = updates == MaxUpdates ? TimeSpan.Zero : owed - TimeSpan.FromTicks(updates * FrameTime.Ticks);
                     Step(updates);
-                }
-                if (!form.IsDisposed)
-                {
-                    form.Invalidate();
+                    if (!exitRequested)
+                    {
+                        form.Invalidate();
+                    }
                 }
             }
             catch (Exception ex)
@@ -497,7 +425,7 @@ namespace Microsoft.Xna.Framework
 
             public object GetService(Type serviceType)
             {
-                return serviceType == typeof(GraphicsDevice) ? game.GraphicsDevice : (serviceType.IsInstanceOfType(game) ? (object)game : null);
+                return serviceType == typeof(GraphicsDevice) ? game.GraphicsDevice : serviceType.IsInstanceOfType(game) ? (object)game : null;
             }
         }
     }

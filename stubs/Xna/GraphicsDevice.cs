@@ -1,5 +1,5 @@
-// Stand-in for the XNA Framework 4.0: the graphics device, textures and render targets, kept in
-// 32bpp premultiplied-ARGB System.Drawing bitmaps (the pixel format libgdiplus uses natively).
+// Stand-in for the XNA Framework 4.0: the graphics device, textures and render targets. Pixels are
+// kept in 32bpp premultiplied-ARGB System.Drawing bitmaps, the format libgdiplus uses natively.
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -23,15 +23,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public struct Viewport
     {
-        internal Viewport(int x, int y, int width, int height)
-            : this()
-        {
-            X = x;
-            Y = y;
-            Width = width;
-            Height = height;
-        }
-
         public int X { get; set; }
         public int Y { get; set; }
         public int Width { get; set; }
@@ -53,31 +44,26 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class GraphicsDevice
     {
-        private RenderTarget2D target;
-
         internal GraphicsDevice(int width, int height)
         {
             BackBuffer = Texture2D.NewBitmap(width, height);
         }
 
         internal Bitmap BackBuffer { get; private set; }
-
-        internal RenderTarget2D RenderTarget { get { return target; } }
-
-        internal Bitmap CurrentTarget { get { return target != null ? target.Bitmap : BackBuffer; } }
+        internal RenderTarget2D RenderTarget { get; private set; }
 
         public Viewport Viewport
         {
             get
             {
-                Bitmap b = CurrentTarget;
-                return new Viewport(0, 0, b.Width, b.Height);
+                Bitmap target = RenderTarget != null ? RenderTarget.Bitmap : BackBuffer;
+                return new Viewport { Width = target.Width, Height = target.Height };
             }
         }
 
         public void Clear(Color color)
         {
-            Texture2D.Fill(CurrentTarget, color.ToArgb());
+            Texture2D.Fill(RenderTarget != null ? RenderTarget.Bitmap : BackBuffer, color.ToArgb());
         }
 
         public void SetRenderTarget(RenderTarget2D renderTarget)
@@ -86,42 +72,29 @@ namespace Microsoft.Xna.Framework.Graphics
             {
                 throw new ObjectDisposedException("RenderTarget2D");
             }
-            target = renderTarget;
+            RenderTarget = renderTarget;
         }
 
-        // Validates its arguments like the real call; no shader pipeline exists here, so nothing is drawn.
+        // Checks its arguments like the real call and draws nothing: no shader pipeline exists here.
         public void DrawUserIndexedPrimitives<T>(PrimitiveType primitiveType, T[] vertexData, int vertexOffset, int numVertices,
             short[] indexData, int indexOffset, int primitiveCount) where T : struct
         {
-            if (vertexData == null)
+            if (vertexData == null || indexData == null)
             {
-                throw new ArgumentNullException("vertexData");
+                throw new ArgumentNullException(vertexData == null ? "vertexData" : "indexData");
             }
-            if (indexData == null)
+            int indices = primitiveType == PrimitiveType.TriangleList ? primitiveCount * 3 : primitiveType == PrimitiveType.LineList
+                ? primitiveCount * 2 : primitiveType == PrimitiveType.TriangleStrip ? primitiveCount + 2 : primitiveCount + 1;
+            if (vertexOffset < 0 || numVertices <= 0 || vertexOffset + numVertices > vertexData.Length
+                || primitiveCount <= 0 || indexOffset < 0 || indexOffset + indices > indexData.Length)
             {
-                throw new ArgumentNullException("indexData");
+                throw new ArgumentOutOfRangeException("primitiveCount", "The counts and offsets do not fit the arrays.");
             }
-            if (vertexOffset < 0 || numVertices <= 0 || vertexOffset + numVertices > vertexData.Length)
-            {
-                throw new ArgumentOutOfRangeException("numVertices");
-            }
-            int indexCount;
-            switch (primitiveType)
-            {
-                case PrimitiveType.TriangleList: indexCount = primitiveCount * 3; break;
-                case PrimitiveType.TriangleStrip: indexCount = primitiveCount + 2; break;
-                case PrimitiveType.LineList: indexCount = primitiveCount * 2; break;
-                default: indexCount = primitiveCount + 1; break;
-            }
-            if (primitiveCount <= 0 || indexOffset < 0 || indexOffset + indexCount > indexData.Length)
-            {
-                throw new ArgumentOutOfRangeException("primitiveCount");
-            }
-            for (int i = indexOffset; i < indexOffset + indexCount; i++)
+            for (int i = indexOffset; i < indexOffset + indices; i++)
             {
                 if (indexData[i] < 0 || indexData[i] >= numVertices)
                 {
-                    throw new ArgumentOutOfRangeException("indexData");
+                    throw new ArgumentOutOfRangeException("indexData", "Index " + indexData[i] + " is not a vertex.");
                 }
             }
         }
@@ -155,6 +128,7 @@ namespace Microsoft.Xna.Framework.Graphics
         {
         }
 
+        // Whatever the format, the pixels are stored as 32bpp colours.
         public Texture2D(GraphicsDevice graphicsDevice, int width, int height, bool mipMap, SurfaceFormat format)
         {
             if (graphicsDevice == null)
@@ -194,15 +168,8 @@ namespace Microsoft.Xna.Framework.Graphics
             }
         }
 
-        public void SetData<T>(T[] data) where T : struct
-        {
-            CopyPixels(Live, data, true);
-        }
-
-        public void GetData<T>(T[] data) where T : struct
-        {
-            CopyPixels(Live, data, false);
-        }
+        public void SetData<T>(T[] data) where T : struct { CopyPixels(Live, data, true); }
+        public void GetData<T>(T[] data) where T : struct { CopyPixels(Live, data, false); }
 
         public override void Dispose()
         {
@@ -220,8 +187,7 @@ namespace Microsoft.Xna.Framework.Graphics
 
         internal static BitmapData Lock(Bitmap bitmap)
         {
-            return bitmap.LockBits(new System.Drawing.Rectangle(0, 0, bitmap.Width, bitmap.Height),
-                ImageLockMode.ReadWrite, PixelFormat.Format32bppPArgb);
+            return bitmap.LockBits(new System.Drawing.Rectangle(0, 0, bitmap.Width, bitmap.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppPArgb);
         }
 
         internal static unsafe void Fill(Bitmap bitmap, uint argb)
@@ -245,26 +211,19 @@ namespace Microsoft.Xna.Framework.Graphics
             }
         }
 
+        // Copies between the bitmap and an array of exactly Width * Height colours.
         internal static unsafe void CopyPixels<T>(Bitmap bitmap, T[] data, bool write)
         {
             Color[] colors = (object)data as Color[];
-            if (data == null)
+            if (colors == null || colors.Length != bitmap.Width * bitmap.Height)
             {
-                throw new ArgumentNullException("data");
-            }
-            if (colors == null)
-            {
-                throw new NotSupportedException("Only Color data is supported.");
-            }
-            if (colors.Length != bitmap.Width * bitmap.Height)
-            {
-                throw new ArgumentException("The array must hold exactly Width * Height elements.", "data");
+                throw data == null ? new ArgumentNullException("data")
+                    : new ArgumentException(colors == null ? "Only Color data is supported." : "The array must hold Width * Height colours.", "data");
             }
             BitmapData d = Lock(bitmap);
             try
             {
-                int i = 0;
-                for (int y = 0; y < d.Height; y++)
+                for (int y = 0, i = 0; y < d.Height; y++)
                 {
                     uint* row = (uint*)((byte*)d.Scan0 + y * d.Stride);
                     for (int x = 0; x < d.Width; x++, i++)

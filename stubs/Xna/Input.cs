@@ -1,20 +1,20 @@
 // Stand-in for the XNA Framework 4.0: keyboard and mouse input, fed by the game window's events.
 using System.Collections.Generic;
+using System.Windows.Forms;
 
 namespace Microsoft.Xna.Framework.Input
 {
     public enum Keys
     {
-        None = 0,
-        Back = 8, Tab = 9, Enter = 13, Escape = 27, Space = 32,
+        None = 0, Back = 8, Tab = 9, Enter = 13, Escape = 27, Space = 32,
         Left = 37, Up = 38, Right = 39, Down = 40, Delete = 46,
         D0 = 48, D1, D2, D3, D4, D5, D6, D7, D8, D9,
         A = 65, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
         NumPad0 = 96, NumPad1, NumPad2, NumPad3, NumPad4, NumPad5, NumPad6, NumPad7, NumPad8, NumPad9,
         F1 = 112, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-        LeftShift = 160, RightShift = 161, LeftControl = 162, RightControl = 163, LeftAlt = 164, RightAlt = 165,
-        OemSemicolon = 186, OemPlus = 187, OemComma = 188, OemMinus = 189, OemPeriod = 190, OemQuestion = 191,
-        OemTilde = 192, OemOpenBrackets = 219, OemPipe = 220, OemCloseBrackets = 221, OemQuotes = 222
+        LeftShift = 160, RightShift, LeftControl, RightControl, LeftAlt, RightAlt,
+        OemSemicolon = 186, OemPlus, OemComma, OemMinus, OemPeriod, OemQuestion, OemTilde,
+        OemOpenBrackets = 219, OemPipe, OemCloseBrackets, OemQuotes
     }
 
     public enum ButtonState
@@ -23,7 +23,7 @@ namespace Microsoft.Xna.Framework.Input
         Pressed
     }
 
-    // A 256-bit set of key codes; a plain value, so an old state never changes under its holder.
+    // The keys that are down, as 256 bits in a plain value: a kept state never changes afterwards.
     public struct KeyboardState
     {
         private ulong k0, k1, k2, k3;
@@ -31,36 +31,20 @@ namespace Microsoft.Xna.Framework.Input
         public KeyboardState(params Keys[] keys)
         {
             k0 = k1 = k2 = k3 = 0;
-            if (keys != null)
+            foreach (Keys key in keys ?? new Keys[0])
             {
-                foreach (Keys key in keys)
-                {
-                    Set(key, true);
-                }
+                Set(key, true);
             }
         }
 
         public bool IsKeyDown(Keys key)
         {
             int code = (int)key;
-            if (code <= 0 || code > 255)
-            {
-                return false;
-            }
-            ulong mask = 1UL << (code & 63);
-            switch (code >> 6)
-            {
-                case 0: return (k0 & mask) != 0;
-                case 1: return (k1 & mask) != 0;
-                case 2: return (k2 & mask) != 0;
-                default: return (k3 & mask) != 0;
-            }
+            ulong word = code < 64 ? k0 : code < 128 ? k1 : code < 192 ? k2 : k3;
+            return code > 0 && code < 256 && (word >> (code & 63) & 1) != 0;
         }
 
-        public bool IsKeyUp(Keys key)
-        {
-            return !IsKeyDown(key);
-        }
+        public bool IsKeyUp(Keys key) { return !IsKeyDown(key); }
 
         public Keys[] GetPressedKeys()
         {
@@ -78,17 +62,13 @@ namespace Microsoft.Xna.Framework.Input
         internal void Set(Keys key, bool down)
         {
             int code = (int)key;
-            if (code <= 0 || code > 255)
+            ulong bit = 1UL << (code & 63), set = down ? bit : 0;
+            switch (code > 0 && code < 256 ? code >> 6 : -1)
             {
-                return;
-            }
-            ulong mask = 1UL << (code & 63);
-            switch (code >> 6)
-            {
-                case 0: k0 = down ? k0 | mask : k0 & ~mask; break;
-                case 1: k1 = down ? k1 | mask : k1 & ~mask; break;
-                case 2: k2 = down ? k2 | mask : k2 & ~mask; break;
-                default: k3 = down ? k3 | mask : k3 & ~mask; break;
+                case 0: k0 = k0 & ~bit | set; break;
+                case 1: k1 = k1 & ~bit | set; break;
+                case 2: k2 = k2 & ~bit | set; break;
+                case 3: k3 = k3 & ~bit | set; break;
             }
         }
     }
@@ -151,8 +131,8 @@ namespace Microsoft.Xna.Framework.Input
         private static readonly object sync = new object();
         private static MouseState state;
 
-        // The game window, if one is open; SetPosition moves the real cursor over it.
-        internal static System.Windows.Forms.Control Window;
+        // The open game window, if any: SetPosition moves the real cursor over it.
+        internal static Control Window;
 
         public static MouseState GetState()
         {
@@ -164,15 +144,11 @@ namespace Microsoft.Xna.Framework.Input
 
         public static void SetPosition(int x, int y)
         {
-            lock (sync)
-            {
-                state.X = x;
-                state.Y = y;
-            }
-            System.Windows.Forms.Control window = Window;
+            Move(x, y);
+            Control window = Window;
             if (window != null && window.IsHandleCreated)
             {
-                System.Windows.Forms.Cursor.Position = window.PointToScreen(new System.Drawing.Point(x, y));
+                Cursor.Position = window.PointToScreen(new System.Drawing.Point(x, y));
             }
         }
 
@@ -194,17 +170,14 @@ namespace Microsoft.Xna.Framework.Input
             }
         }
 
-        internal static void Button(System.Windows.Forms.MouseButtons button, bool down)
+        internal static void Button(MouseButtons button, bool down)
         {
             ButtonState value = down ? ButtonState.Pressed : ButtonState.Released;
             lock (sync)
             {
-                switch (button)
-                {
-                    case System.Windows.Forms.MouseButtons.Left: state.LeftButton = value; break;
-                    case System.Windows.Forms.MouseButtons.Middle: state.MiddleButton = value; break;
-                    case System.Windows.Forms.MouseButtons.Right: state.RightButton = value; break;
-                }
+                state.LeftButton = button == MouseButtons.Left ? value : state.LeftButton;
+                state.MiddleButton = button == MouseButtons.Middle ? value : state.MiddleButton;
+                state.RightButton = button == MouseButtons.Right ? value : state.RightButton;
             }
         }
 

@@ -15,9 +15,8 @@ namespace Microsoft.Xna.Framework
         }
 
         public Vector2(float value)
+            : this(value, value)
         {
-            X = value;
-            Y = value;
         }
 
         public static Vector2 Zero { get { return new Vector2(0, 0); } }
@@ -25,29 +24,14 @@ namespace Microsoft.Xna.Framework
         public static Vector2 UnitX { get { return new Vector2(1, 0); } }
         public static Vector2 UnitY { get { return new Vector2(0, 1); } }
 
-        public float Length()
-        {
-            return (float)Math.Sqrt(X * X + Y * Y);
-        }
-
-        public float LengthSquared()
-        {
-            return X * X + Y * Y;
-        }
-
-        public static float Distance(Vector2 value1, Vector2 value2)
-        {
-            return (value1 - value2).Length();
-        }
+        public float Length() { return (float)Math.Sqrt(X * X + Y * Y); }
+        public float LengthSquared() { return X * X + Y * Y; }
+        public static float Distance(Vector2 value1, Vector2 value2) { return (value1 - value2).Length(); }
+        public static Vector2 Normalize(Vector2 value) { return value / value.Length(); }
 
         public static Vector2 Lerp(Vector2 value1, Vector2 value2, float amount)
         {
-            return new Vector2(value1.X + (value2.X - value1.X) * amount, value1.Y + (value2.Y - value1.Y) * amount);
-        }
-
-        public static Vector2 Normalize(Vector2 value)
-        {
-            return value / value.Length();
+            return value1 + (value2 - value1) * amount;
         }
 
         public static Vector2 Transform(Vector2 position, Matrix matrix)
@@ -67,25 +51,10 @@ namespace Microsoft.Xna.Framework
         public static bool operator ==(Vector2 a, Vector2 b) { return a.X == b.X && a.Y == b.Y; }
         public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
 
-        public bool Equals(Vector2 other)
-        {
-            return this == other;
-        }
-
-        public override bool Equals(object obj)
-        {
-            return obj is Vector2 && this == (Vector2)obj;
-        }
-
-        public override int GetHashCode()
-        {
-            return X.GetHashCode() * 31 + Y.GetHashCode();
-        }
-
-        public override string ToString()
-        {
-            return "{X:" + X + " Y:" + Y + "}";
-        }
+        public bool Equals(Vector2 other) { return this == other; }
+        public override bool Equals(object obj) { return obj is Vector2 && this == (Vector2)obj; }
+        public override int GetHashCode() { return X.GetHashCode() * 31 + Y.GetHashCode(); }
+        public override string ToString() { return "{X:" + X + " Y:" + Y + "}"; }
     }
 
     public struct Vector3
@@ -104,7 +73,7 @@ namespace Microsoft.Xna.Framework
         public static Vector3 Zero { get { return new Vector3(0, 0, 0); } }
     }
 
-    // Row-vector convention: v' = v * M, translation in M41..M43.
+    // Row vectors: v' = v * M, with the translation in M41..M43.
     public struct Matrix
     {
         public float M11, M12, M13, M14;
@@ -112,10 +81,7 @@ namespace Microsoft.Xna.Framework
         public float M31, M32, M33, M34;
         public float M41, M42, M43, M44;
 
-        public static Matrix Identity
-        {
-            get { return new Matrix { M11 = 1, M22 = 1, M33 = 1, M44 = 1 }; }
-        }
+        public static Matrix Identity { get { return new Matrix { M11 = 1, M22 = 1, M33 = 1, M44 = 1 }; } }
 
         public static Matrix CreateTranslation(Vector3 position)
         {
@@ -124,11 +90,7 @@ namespace Microsoft.Xna.Framework
 
         public static Matrix CreateTranslation(float xPosition, float yPosition, float zPosition)
         {
-            Matrix m = Identity;
-            m.M41 = xPosition;
-            m.M42 = yPosition;
-            m.M43 = zPosition;
-            return m;
+            return new Matrix { M11 = 1, M22 = 1, M33 = 1, M44 = 1, M41 = xPosition, M42 = yPosition, M43 = zPosition };
         }
 
         public static Matrix CreateScale(Vector3 scales)
@@ -150,52 +112,41 @@ namespace Microsoft.Xna.Framework
         public static Matrix operator *(Matrix matrix1, Matrix matrix2)
         {
             float[] a = matrix1.ToArray(), b = matrix2.ToArray(), r = new float[16];
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < 16; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int k = 0; k < 4; k++)
                 {
-                    float sum = 0;
-                    for (int k = 0; k < 4; k++)
-                    {
-                        sum += a[i * 4 + k] * b[k * 4 + j];
-                    }
-                    r[i * 4 + j] = sum;
+                    r[i] += a[i / 4 * 4 + k] * b[k * 4 + i % 4];
                 }
             }
             return FromArray(r);
         }
 
-        // Gauss-Jordan elimination; a singular matrix gives all NaN, as a determinant-based inverse would.
+        // Gauss-Jordan elimination; a singular matrix gives NaN everywhere, as a determinant-based inverse does.
         public static Matrix Invert(Matrix matrix)
         {
-            float[] f = matrix.ToArray();
+            float[] f = matrix.ToArray(), r = new float[16];
             double[,] m = new double[4, 8];
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < 16; i++)
             {
-                for (int j = 0; j < 4; j++)
-                {
-                    m[i, j] = f[i * 4 + j];
-                }
-                m[i, i + 4] = 1;
+                m[i / 4, i % 4] = f[i];
+                m[i / 4, i % 4 + 4] = i / 4 == i % 4 ? 1 : 0;
             }
             for (int col = 0; col < 4; col++)
             {
                 int pivot = col;
                 for (int row = col + 1; row < 4; row++)
                 {
-                    if (Math.Abs(m[row, col]) > Math.Abs(m[pivot, col]))
-                    {
-                        pivot = row;
-                    }
+                    pivot = Math.Abs(m[row, col]) > Math.Abs(m[pivot, col]) ? row : pivot;
                 }
-                if (Math.Abs(m[pivot, col]) < 1e-12)
+                double p = m[pivot, col];
+                if (Math.Abs(p) < 1e-12)
                 {
-                    float[] nan = new float[16];
                     for (int i = 0; i < 16; i++)
                     {
-                        nan[i] = float.NaN;
+                        r[i] = float.NaN;
                     }
-                    return FromArray(nan);
+                    return FromArray(r);
                 }
                 for (int j = 0; j < 8; j++)
                 {
@@ -203,30 +154,22 @@ namespace Microsoft.Xna.Framework
                     m[col, j] = m[pivot, j];
                     m[pivot, j] = t;
                 }
-                double p = m[col, col];
                 for (int j = 0; j < 8; j++)
                 {
                     m[col, j] /= p;
                 }
                 for (int row = 0; row < 4; row++)
                 {
-                    if (row != col && m[row, col] != 0)
+                    double factor = row == col ? 0 : m[row, col];
+                    for (int j = 0; j < 8; j++)
                     {
-                        double factor = m[row, col];
-                        for (int j = 0; j < 8; j++)
-                        {
-                            m[row, j] -= factor * m[col, j];
-                        }
+                        m[row, j] -= factor * m[col, j];
                     }
                 }
             }
-            float[] r = new float[16];
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < 16; i++)
             {
-                for (int j = 0; j < 4; j++)
-                {
-                    r[i * 4 + j] = (float)m[i, j + 4];
-                }
+                r[i] = (float)m[i / 4, i % 4 + 4];
             }
             return FromArray(r);
         }
@@ -240,10 +183,8 @@ namespace Microsoft.Xna.Framework
         {
             return new Matrix
             {
-                M11 = r[0], M12 = r[1], M13 = r[2], M14 = r[3],
-                M21 = r[4], M22 = r[5], M23 = r[6], M24 = r[7],
-                M31 = r[8], M32 = r[9], M33 = r[10], M34 = r[11],
-                M41 = r[12], M42 = r[13], M43 = r[14], M44 = r[15]
+                M11 = r[0], M12 = r[1], M13 = r[2], M14 = r[3], M21 = r[4], M22 = r[5], M23 = r[6], M24 = r[7],
+                M31 = r[8], M32 = r[9], M33 = r[10], M34 = r[11], M41 = r[12], M42 = r[13], M43 = r[14], M44 = r[15]
             };
         }
     }
@@ -289,7 +230,7 @@ namespace Microsoft.Xna.Framework
 
         public bool Contains(int x, int y)
         {
-            return X <= x && x < X + Width && Y <= y && y < Y + Height;
+            return X <= x && x < Right && Y <= y && y < Bottom;
         }
 
         public static bool operator ==(Rectangle a, Rectangle b)
@@ -297,25 +238,10 @@ namespace Microsoft.Xna.Framework
             return a.X == b.X && a.Y == b.Y && a.Width == b.Width && a.Height == b.Height;
         }
 
-        public static bool operator !=(Rectangle a, Rectangle b)
-        {
-            return !(a == b);
-        }
-
-        public bool Equals(Rectangle other)
-        {
-            return this == other;
-        }
-
-        public override bool Equals(object obj)
-        {
-            return obj is Rectangle && this == (Rectangle)obj;
-        }
-
-        public override int GetHashCode()
-        {
-            return ((X * 31 + Y) * 31 + Width) * 31 + Height;
-        }
+        public static bool operator !=(Rectangle a, Rectangle b) { return !(a == b); }
+        public bool Equals(Rectangle other) { return this == other; }
+        public override bool Equals(object obj) { return obj is Rectangle && this == (Rectangle)obj; }
+        public override int GetHashCode() { return ((X * 31 + Y) * 31 + Width) * 31 + Height; }
     }
 
     public static class MathHelper
@@ -324,24 +250,9 @@ namespace Microsoft.Xna.Framework
         public const float PiOver2 = (float)(Math.PI / 2);
         public const float TwoPi = (float)(Math.PI * 2);
 
-        public static float ToRadians(float degrees)
-        {
-            return (float)(degrees * Math.PI / 180.0);
-        }
-
-        public static float ToDegrees(float radians)
-        {
-            return (float)(radians * 180.0 / Math.PI);
-        }
-
-        public static float Clamp(float value, float min, float max)
-        {
-            return value < min ? min : (value > max ? max : value);
-        }
-
-        public static float Lerp(float value1, float value2, float amount)
-        {
-            return value1 + (value2 - value1) * amount;
-        }
+        public static float ToRadians(float degrees) { return (float)(degrees * Math.PI / 180.0); }
+        public static float ToDegrees(float radians) { return (float)(radians * 180.0 / Math.PI); }
+        public static float Clamp(float value, float min, float max) { return value < min ? min : (value > max ? max : value); }
+        public static float Lerp(float value1, float value2, float amount) { return value1 + (value2 - value1) * amount; }
     }
 }

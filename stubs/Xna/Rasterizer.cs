@@ -1,6 +1,7 @@
-// Stand-in for the XNA Framework 4.0: the software rasterizer behind SpriteBatch. It maps every target
-// pixel centre back into the texture (nearest texel) and blends premultiplied colours the way XNA's
-// blend states do. Large draws are split into row bands over the available cores.
+// Stand-in for the XNA Framework 4.0: the software rasterizer behind SpriteBatch. Each target pixel
+// centre is mapped back into the texture (nearest texel, none outside the source rectangle or the
+// texture), and premultiplied colours are blended the way XNA's blend states do. Large draws are
+// split into row bands over the cores.
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -13,46 +14,30 @@ namespace Microsoft.Xna.Framework.Graphics
     {
         private enum Mode { Opaque, Alpha, Additive, Multiply, Generic }
 
-        private const int ParallelArea = 1 << 17;
-
-        private byte* dst, src;
-        private int dstStride, dstWidth, dstHeight, srcStride, texWidth, texHeight;
-        private Mode mode;
-        private Blend colorSource, colorDestination, alphaSource, alphaDestination;
-        private bool wrapSampler, outside, multiplyAlpha;
-
         [ThreadStatic]
         private static uint[] buffer;
+        private byte* dst, src;
+        private int dstStride, dstWidth, dstHeight, srcStride, x0, x1;
+        private Mode mode;
+        private Blend colorSource, colorDestination, alphaSource, alphaDestination;
+        private bool multiplyAlpha;
         private uint tint;
-        private int x0, x1;
         private long uMin, uSpan, vMin, vSpan, du, dv;
         private double det, m11, m12, m21, m22, ox, oy;
 
-        public void Begin(BitmapData destination, BlendState state, bool wrap)
+        public void Begin(BitmapData destination, BlendState state)
         {
             dst = (byte*)destination.Scan0;
             dstStride = destination.Stride;
             dstWidth = destination.Width;
             dstHeight = destination.Height;
-            wrapSampler = wrap;
             colorSource = state.ColorSourceBlend;
             colorDestination = state.ColorDestinationBlend;
             alphaSource = state.AlphaSourceBlend;
             alphaDestination = state.AlphaDestinationBlend;
-            mode = Mode.Generic;
-            if (Is(Blend.One, Blend.Zero))
-            {
-                mode = Mode.Opaque;
-            }
-            else if (Is(Blend.One, Blend.InverseSourceAlpha))
-            {
-                mode = Mode.Alpha;
-            }
-            else if (Is(Blend.SourceAlpha, Blend.One))
-            {
-                mode = Mode.Additive;
-            }
-            else if ((colorSource == Blend.DestinationColor && colorDestination == Blend.Zero)
+            mode = Is(Blend.One, Blend.Zero) ? Mode.Opaque : Is(Blend.One, Blend.InverseSourceAlpha) ? Mode.Alpha
+                : Is(Blend.SourceAlpha, Blend.One) ? Mode.Additive : Mode.Generic;
+            if ((colorSource == Blend.DestinationColor && colorDestination == Blend.Zero)
                 || (colorSource == Blend.Zero && colorDestination == Blend.SourceColor))
             {
                 mode = Mode.Multiply;
@@ -63,12 +48,13 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public void Draw(SpriteItem item, Bitmap target)
         {
+            Bitmap texture = item.Texture.Bitmap;
+            if (texture == null)
+            {
+                throw new ObjectDisposedException("Texture2D");
+            }
             Rectangle s = item.Source;
             tint = item.Tint;
-            if (tint == 0 && (mode == Mode.Alpha || mode == Mode.Additive) || s.Width <= 0 || s.Height <= 0)
-            {
-                return;
-            }
             m11 = item.M11;
             m12 = item.M12;
             m21 = item.M21;
@@ -76,14 +62,14 @@ namespace Microsoft.Xna.Framework.Graphics
             ox = item.Dx;
             oy = item.Dy;
             det = m11 * m22 - m12 * m21;
-            if (Math.Abs(det) < 1e-9)
+            if ((tint == 0 && (mode == Mode.Alpha || mode == Mode.Additive)) || s.Width <= 0 || s.Height <= 0 || Math.Abs(det) < 1e-9)
             {
                 return;
             }
             double minX = double.MaxValue, minY = double.MaxValue, maxX = double.MinValue, maxY = double.MinValue;
             for (int i = 0; i < 4; i++)
             {
-                double tx = (i & 1) == 0 ? s.X : s.X + s.Width, ty = (i & 2) == 0 ? s.Y : s.Y + s.Height;
+                double tx = (i & 1) == 0 ? s.X : s.Right, ty = (i & 2) == 0 ? s.Y : s.Bottom;
                 double x = tx * m11 + ty * m21 + ox, y = tx * m12 + ty * m22 + oy;
                 minX = Math.Min(minX, x);
                 maxX = Math.Max(maxX, x);
@@ -99,31 +85,22 @@ namespace Microsoft.Xna.Framework.Graphics
             }
             du = (long)Math.Round(m22 / det * 65536);
             dv = (long)Math.Round(-m12 / det * 65536);
-            uMin = (long)s.X << 16;
-            uSpan = (long)s.Width << 16;
-            vMin = (long)s.Y << 16;
-            vSpan = (long)s.Height << 16;
-            Bitmap texture = item.Texture.Bitmap;
-            if (texture == null)
-            {
-                throw new ObjectDisposedException("Texture2D");
-            }
+            uMin = (long)Math.Max(0, s.X) << 16;
+            uSpan = ((long)Math.Min(texture.Width, s.Right) << 16) - uMin;
+            vMin = (long)Math.Max(0, s.Y) << 16;
+            vSpan = ((long)Math.Min(texture.Height, s.Bottom) << 16) - vMin;
             // XNA leaves drawing a target into itself undefined; here it reads a copy.
-            Bitmap copy = texture == target ? texture.Clone(new System.Drawing.Rectangle(0, 0, texture.Width, texture.Height), PixelFormat.Format32bppPArgb) : null;
-            Bitmap source = copy ?? texture;
-            texWidth = source.Width;
-            texHeight = source.Height;
-            outside = s.X < 0 || s.Y < 0 || s.Right > texWidth || s.Bottom > texHeight;
+            Bitmap source = texture != target ? texture
+                : texture.Clone(new System.Drawing.Rectangle(0, 0, texture.Width, texture.Height), PixelFormat.Format32bppPArgb);
             BitmapData data = Texture2D.Lock(source);
             try
             {
                 src = (byte*)data.Scan0;
                 srcStride = data.Stride;
-                int rows = y1 - y0;
-                if ((long)rows * (x1 - x0) >= ParallelArea && Environment.ProcessorCount > 1 && rows >= 16)
+                int rows = y1 - y0, bands = Environment.ProcessorCount * 2;
+                if ((long)rows * (x1 - x0) >= 1 << 17 && bands > 2 && rows >= 16)
                 {
-                    int bands = Environment.ProcessorCount * 2, top = y0;
-                    Parallel.For(0, bands, band => Rows(top + rows * band / bands, top + rows * (band + 1) / bands));
+                    Parallel.For(0, bands, band => Rows(y0 + rows * band / bands, y0 + rows * (band + 1) / bands));
                 }
                 else
                 {
@@ -133,9 +110,9 @@ namespace Microsoft.Xna.Framework.Graphics
             finally
             {
                 source.UnlockBits(data);
-                if (copy != null)
+                if (source != texture)
                 {
-                    copy.Dispose();
+                    source.Dispose();
                 }
             }
         }
@@ -169,15 +146,12 @@ namespace Microsoft.Xna.Framework.Graphics
             }
         }
 
-        // Narrows [first, end) to the steps k where min <= p + k * dp < min + span.
+        // Narrows [first, end) to the steps k where min <= p + k * dp < min + span, in exact integers.
         private static void Clip(long p, long dp, long min, long span, ref int first, ref int end)
         {
             if (dp == 0)
             {
-                if (p < min || p >= min + span)
-                {
-                    end = first;
-                }
+                end = p < min || p >= min + span ? first : end;
             }
             else if (dp > 0)
             {
@@ -191,47 +165,30 @@ namespace Microsoft.Xna.Framework.Graphics
             }
         }
 
-        private static long CeilDiv(long n, long d)
-        {
-            return n >= 0 ? (n + d - 1) / d : -(-n / d);
-        }
+        private static long CeilDiv(long n, long d) { return n >= 0 ? (n + d - 1) / d : -(-n / d); }
+        private static long FloorDiv(long n, long d) { return n >= 0 ? n / d : -((-n + d - 1) / d); }
 
-        private static long FloorDiv(long n, long d)
-        {
-            return n >= 0 ? n / d : -((-n + d - 1) / d);
-        }
-
-        // One row: fetch the texels (straight from the texture row when it maps 1:1), tint, blend.
+        // One row: fetch the texels (read in place when the row maps 1:1), tint them, blend them.
         private void Span(uint* d, int n, long u, long v, uint* temp)
         {
             uint* s = temp;
-            if (outside)
-            {
-                for (int k = 0; k < n; k++, u += du, v += dv)
-                {
-                    temp[k] = ((uint*)(src + (long)Fold((int)(v >> 16), texHeight) * srcStride))[Fold((int)(u >> 16), texWidth)];
-                }
-            }
-            else if (dv == 0)
-            {
-                uint* row = (uint*)(src + (v >> 16) * srcStride);
-                if (du == 65536)
-                {
-                    s = row + (u >> 16);
-                }
-                else
-                {
-                    for (int k = 0; k < n; k++, u += du)
-                    {
-                        temp[k] = row[u >> 16];
-                    }
-                }
-            }
-            else
+            if (dv != 0)
             {
                 for (int k = 0; k < n; k++, u += du, v += dv)
                 {
                     temp[k] = ((uint*)(src + (v >> 16) * srcStride))[u >> 16];
+                }
+            }
+            else if (du == 65536)
+            {
+                s = (uint*)(src + (v >> 16) * srcStride) + (u >> 16);
+            }
+            else
+            {
+                uint* row = (uint*)(src + (v >> 16) * srcStride);
+                for (int k = 0; k < n; k++, u += du)
+                {
+                    temp[k] = row[u >> 16];
                 }
             }
             if (tint != 0xFFFFFFFF)
@@ -242,111 +199,64 @@ namespace Microsoft.Xna.Framework.Graphics
                 }
                 s = temp;
             }
-            switch (mode)
+            for (int k = 0; k < n; k++)
             {
-                case Mode.Opaque:
-                    for (int k = 0; k < n; k++)
-                    {
-                        d[k] = s[k];
-                    }
-                    break;
-                case Mode.Alpha:
-                    for (int k = 0; k < n; k++)
-                    {
-                        uint c = s[k];
-                        if (c >= 0xFF000000)
-                        {
-                            d[k] = c;
-                        }
-                        else if (c != 0)
-                        {
-                            d[k] = AddSaturate(c, Scale(d[k], 255 - (c >> 24)));
-                        }
-                    }
-                    break;
-                case Mode.Additive:
-                    for (int k = 0; k < n; k++)
-                    {
-                        uint c = s[k];
-                        if (c > 0x00FFFFFF)
-                        {
-                            d[k] = AddSaturate(d[k], Scale(c, c >> 24));
-                        }
-                    }
-                    break;
-                case Mode.Multiply:
-                    for (int k = 0; k < n; k++)
-                    {
-                        uint c = s[k], t = d[k];
+                uint c = s[k], t = d[k];
+                switch (mode)
+                {
+                    case Mode.Opaque:
+                        d[k] = c;
+                        break;
+                    case Mode.Alpha:
+                        d[k] = c >= 0xFF000000 ? c : c == 0 ? t : AddSaturate(c, Scale(t, 255 - (c >> 24)));
+                        break;
+                    case Mode.Additive:
+                        d[k] = c <= 0x00FFFFFF ? t : AddSaturate(t, Scale(c, c >> 24));
+                        break;
+                    case Mode.Multiply:
                         d[k] = multiplyAlpha ? Multiply(c, t)
                             : (Multiply(c, t) & 0x00FFFFFF) | (uint)Channel(alphaSource, alphaDestination, c, t, 24) << 24;
-                    }
-                    break;
-                default:
-                    for (int k = 0; k < n; k++)
-                    {
-                        uint c = s[k], t = d[k];
+                        break;
+                    default:
                         d[k] = (uint)Channel(alphaSource, alphaDestination, c, t, 24) << 24
                             | (uint)Channel(colorSource, colorDestination, c, t, 16) << 16
                             | (uint)Channel(colorSource, colorDestination, c, t, 8) << 8
                             | (uint)Channel(colorSource, colorDestination, c, t, 0);
-                    }
-                    break;
+                        break;
+                }
             }
         }
 
-        private int Fold(int i, int size)
-        {
-            if (wrapSampler)
-            {
-                i %= size;
-                return i < 0 ? i + size : i;
-            }
-            return i < 0 ? 0 : (i >= size ? size - 1 : i);
-        }
-
-        // Per-channel a * b / 255, rounded.
+        // Per channel a * b / 255, rounded.
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         private static uint Multiply(uint a, uint b)
         {
-            return Mul8(a >> 24, b >> 24) << 24 | Mul8((a >> 16) & 255, (b >> 16) & 255) << 16
-                | Mul8((a >> 8) & 255, (b >> 8) & 255) << 8 | Mul8(a & 255, b & 255);
+            uint t0 = (a >> 24) * (b >> 24) + 128, t1 = (a >> 16 & 255) * (b >> 16 & 255) + 128;
+            uint t2 = (a >> 8 & 255) * (b >> 8 & 255) + 128, t3 = (a & 255) * (b & 255) + 128;
+            return (t0 + (t0 >> 8)) >> 8 << 24 | (t1 + (t1 >> 8)) >> 8 << 16 | (t2 + (t2 >> 8)) >> 8 << 8 | (t3 + (t3 >> 8)) >> 8;
         }
 
-        [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        private static uint Mul8(uint a, uint b)
-        {
-            uint t = a * b + 128;
-            return (t + (t >> 8)) >> 8;
-        }
-
-        // All four channels times f / 255, rounded (two channels per 32-bit multiply).
+        // All four channels times f / 255, rounded, two channels per multiply.
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         private static uint Scale(uint c, uint f)
         {
-            uint rb = (c & 0x00FF00FF) * f + 0x00800080;
-            rb = ((rb + ((rb >> 8) & 0x00FF00FF)) >> 8) & 0x00FF00FF;
-            uint ag = ((c >> 8) & 0x00FF00FF) * f + 0x00800080;
-            ag = (ag + ((ag >> 8) & 0x00FF00FF)) & 0xFF00FF00;
-            return rb | ag;
+            uint rb = (c & 0x00FF00FF) * f + 0x00800080, ag = (c >> 8 & 0x00FF00FF) * f + 0x00800080;
+            return (rb + (rb >> 8 & 0x00FF00FF)) >> 8 & 0x00FF00FF | (ag + (ag >> 8 & 0x00FF00FF)) & 0xFF00FF00;
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         private static uint AddSaturate(uint a, uint b)
         {
-            uint rb = (a & 0x00FF00FF) + (b & 0x00FF00FF);
-            rb = (rb | (0x01000100 - ((rb >> 8) & 0x00010001))) & 0x00FF00FF;
-            uint ag = ((a >> 8) & 0x00FF00FF) + ((b >> 8) & 0x00FF00FF);
-            ag = (ag | (0x01000100 - ((ag >> 8) & 0x00010001))) & 0x00FF00FF;
+            uint rb = (a & 0x00FF00FF) + (b & 0x00FF00FF), ag = (a >> 8 & 0x00FF00FF) + (b >> 8 & 0x00FF00FF);
+            rb = (rb | 0x01000100 - (rb >> 8 & 0x00010001)) & 0x00FF00FF;
+            ag = (ag | 0x01000100 - (ag >> 8 & 0x00010001)) & 0x00FF00FF;
             return rb | ag << 8;
         }
 
         private static int Channel(Blend sourceBlend, Blend destinationBlend, uint s, uint d, int shift)
         {
-            int value = (int)((s >> shift) & 255) * Factor(sourceBlend, s, d, shift)
-                + (int)((d >> shift) & 255) * Factor(destinationBlend, s, d, shift);
-            value = (value + 127) / 255;
-            return value > 255 ? 255 : value;
+            int value = (int)(s >> shift & 255) * Factor(sourceBlend, s, d, shift) + (int)(d >> shift & 255) * Factor(destinationBlend, s, d, shift);
+            return Math.Min(255, (value + 127) / 255);
         }
 
         private static int Factor(Blend blend, uint s, uint d, int shift)
@@ -354,12 +264,12 @@ namespace Microsoft.Xna.Framework.Graphics
             switch (blend)
             {
                 case Blend.One: return 255;
-                case Blend.SourceColor: return (int)((s >> shift) & 255);
-                case Blend.InverseSourceColor: return 255 - (int)((s >> shift) & 255);
+                case Blend.SourceColor: return (int)(s >> shift & 255);
+                case Blend.InverseSourceColor: return 255 - (int)(s >> shift & 255);
                 case Blend.SourceAlpha: return (int)(s >> 24);
                 case Blend.InverseSourceAlpha: return 255 - (int)(s >> 24);
-                case Blend.DestinationColor: return (int)((d >> shift) & 255);
-                case Blend.InverseDestinationColor: return 255 - (int)((d >> shift) & 255);
+                case Blend.DestinationColor: return (int)(d >> shift & 255);
+                case Blend.InverseDestinationColor: return 255 - (int)(d >> shift & 255);
                 case Blend.DestinationAlpha: return (int)(d >> 24);
                 case Blend.InverseDestinationAlpha: return 255 - (int)(d >> 24);
                 default: return 0;

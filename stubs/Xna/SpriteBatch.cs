@@ -1,5 +1,5 @@
 // Stand-in for the XNA Framework 4.0: SpriteBatch. Sprites and text are collected until End(),
-// sorted, and then drawn by Rasterizer into the target that was bound at Begin().
+// sorted, and then drawn by the Rasterizer into the target that was bound at Begin().
 using System;
 using System.Collections.Generic;
 using System.Drawing.Imaging;
@@ -13,7 +13,6 @@ namespace Microsoft.Xna.Framework.Graphics
         private bool begun;
         private SpriteSortMode sortMode;
         private BlendState blendState;
-        private bool wrap;
         private Matrix transform;
         private RenderTarget2D target;
 
@@ -50,7 +49,7 @@ namespace Microsoft.Xna.Framework.Graphics
             Begin(sortMode, blendState, samplerState, depthStencilState, rasterizerState, effect, Matrix.Identity);
         }
 
-        // The effect is accepted and ignored: no shader runs in this stand-in.
+        // The sampler, depth, rasterizer and effect arguments are accepted and have no effect.
         public void Begin(SpriteSortMode sortMode, BlendState blendState, SamplerState samplerState,
             DepthStencilState depthStencilState, RasterizerState rasterizerState, Effect effect, Matrix transformMatrix)
         {
@@ -61,7 +60,6 @@ namespace Microsoft.Xna.Framework.Graphics
             begun = true;
             this.sortMode = sortMode;
             this.blendState = blendState ?? BlendState.AlphaBlend;
-            wrap = samplerState != null && samplerState.Wrap;
             transform = transformMatrix;
             target = GraphicsDevice.RenderTarget;
         }
@@ -109,8 +107,7 @@ namespace Microsoft.Xna.Framework.Graphics
             Rectangle source = Source(texture, sourceRectangle);
             Vector2 scale = new Vector2(source.Width == 0 ? 0 : destinationRectangle.Width / (float)source.Width,
                 source.Height == 0 ? 0 : destinationRectangle.Height / (float)source.Height);
-            Add(texture, source, color, rotation, origin, scale,
-                new Vector2(destinationRectangle.X, destinationRectangle.Y), effects, layerDepth);
+            Add(texture, source, color, rotation, origin, scale, new Vector2(destinationRectangle.X, destinationRectangle.Y), effects, layerDepth);
         }
 
         public void Draw(Texture2D texture, Vector2 position, Rectangle? sourceRectangle, Color color,
@@ -133,15 +130,10 @@ namespace Microsoft.Xna.Framework.Graphics
         public void DrawString(SpriteFont spriteFont, string text, Vector2 position, Color color,
             float rotation, Vector2 origin, float scale, SpriteEffects effects, float layerDepth)
         {
-            if (spriteFont == null)
+            if (spriteFont == null || text == null)
             {
-                throw new ArgumentNullException("spriteFont");
+                throw new ArgumentNullException(spriteFont == null ? "spriteFont" : "text");
             }
-            if (text == null)
-            {
-                throw new ArgumentNullException("text");
-            }
-            CheckBegun();
             Texture2D glyphs = spriteFont.Render(text);
             if (glyphs != null)
             {
@@ -154,37 +146,32 @@ namespace Microsoft.Xna.Framework.Graphics
             items.Clear();
         }
 
-        private Rectangle Source(Texture2D texture, Rectangle? sourceRectangle)
+        private static Rectangle Source(Texture2D texture, Rectangle? sourceRectangle)
         {
             if (texture == null)
             {
                 throw new ArgumentNullException("texture");
             }
-            return sourceRectangle ?? new Rectangle(0, 0, texture.Width, texture.Height);
+            return sourceRectangle ?? texture.Bounds;
         }
 
-        private void CheckBegun()
+        // The map from texture pixels to target pixels: flip inside the source rectangle, move the
+        // origin to (0,0), scale, rotate clockwise (y down), move to the position, apply the batch matrix.
+        private void Add(Texture2D texture, Rectangle source, Color color, float rotation, Vector2 origin,
+            Vector2 scale, Vector2 position, SpriteEffects effects, float layerDepth)
         {
             if (!begun)
             {
                 throw new InvalidOperationException("Begin must be called before Draw.");
             }
-        }
-
-        // Builds the affine map from texture pixels to target pixels: flip within the source rectangle,
-        // move the origin to (0,0), scale, rotate clockwise (y down), move to the position, then the batch matrix.
-        private void Add(Texture2D texture, Rectangle source, Color color, float rotation, Vector2 origin,
-            Vector2 scale, Vector2 position, SpriteEffects effects, float layerDepth)
-        {
-            CheckBegun();
             if (texture.Bitmap == null)
             {
                 throw new ObjectDisposedException("Texture2D");
             }
             bool flipX = (effects & SpriteEffects.FlipHorizontally) != 0, flipY = (effects & SpriteEffects.FlipVertically) != 0;
             float a = flipX ? -scale.X : scale.X, b = flipY ? -scale.Y : scale.Y;
-            float ex = ((flipX ? source.X + source.Width : -source.X) - origin.X) * scale.X;
-            float ey = ((flipY ? source.Y + source.Height : -source.Y) - origin.Y) * scale.Y;
+            float ex = ((flipX ? source.Right : -source.X) - origin.X) * scale.X;
+            float ey = ((flipY ? source.Bottom : -source.Y) - origin.Y) * scale.Y;
             float cos = (float)Math.Cos(rotation), sin = (float)Math.Sin(rotation);
             float m11 = a * cos, m12 = a * sin, m21 = -b * sin, m22 = b * cos;
             float dx = ex * cos - ey * sin + position.X, dy = ex * sin + ey * cos + position.Y;
@@ -205,6 +192,7 @@ namespace Microsoft.Xna.Framework.Graphics
             });
         }
 
+        // Deferred, Immediate and Texture keep the call order; the depth sorts keep it among equal depths.
         private void Flush()
         {
             if (items.Count == 0)
@@ -216,23 +204,23 @@ namespace Microsoft.Xna.Framework.Graphics
                 int sign = sortMode == SpriteSortMode.FrontToBack ? 1 : -1;
                 items.Sort((x, y) => x.Depth != y.Depth ? sign * x.Depth.CompareTo(y.Depth) : x.Order.CompareTo(y.Order));
             }
-            System.Drawing.Bitmap targetBitmap = target != null ? target.Bitmap : GraphicsDevice.BackBuffer;
-            if (targetBitmap == null)
+            System.Drawing.Bitmap bitmap = target != null ? target.Bitmap : GraphicsDevice.BackBuffer;
+            if (bitmap == null)
             {
                 throw new ObjectDisposedException("RenderTarget2D");
             }
-            BitmapData destination = Texture2D.Lock(targetBitmap);
+            BitmapData destination = Texture2D.Lock(bitmap);
             try
             {
-                rasterizer.Begin(destination, blendState, wrap);
+                rasterizer.Begin(destination, blendState);
                 foreach (SpriteItem item in items)
                 {
-                    rasterizer.Draw(item, targetBitmap);
+                    rasterizer.Draw(item, bitmap);
                 }
             }
             finally
             {
-                targetBitmap.UnlockBits(destination);
+                bitmap.UnlockBits(destination);
             }
         }
     }
@@ -241,9 +229,8 @@ namespace Microsoft.Xna.Framework.Graphics
     {
         public Texture2D Texture;
         public Rectangle Source;
-        public float M11, M12, M21, M22, Dx, Dy;
+        public float M11, M12, M21, M22, Dx, Dy, Depth;
         public uint Tint;
-        public float Depth;
         public int Order;
     }
 }

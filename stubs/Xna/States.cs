@@ -1,5 +1,5 @@
-// Stand-in for the XNA Framework 4.0: sprite enums and render states. Only BlendState and the
-// wrap/clamp choice of SamplerState change what is drawn; the others are placeholders.
+// Stand-in for the XNA Framework 4.0: sprite enums and render states. Only BlendState changes what
+// is drawn; the sampler, depth-stencil and rasterizer states are placeholders.
 using System;
 
 namespace Microsoft.Xna.Framework.Graphics
@@ -61,17 +61,14 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class SamplerState
     {
-        public static readonly SamplerState PointClamp = new SamplerState(false);
-        public static readonly SamplerState LinearClamp = new SamplerState(false);
-        public static readonly SamplerState PointWrap = new SamplerState(true);
-        public static readonly SamplerState LinearWrap = new SamplerState(true);
+        public static readonly SamplerState PointClamp = new SamplerState();
+        public static readonly SamplerState LinearClamp = new SamplerState();
+        public static readonly SamplerState PointWrap = new SamplerState();
+        public static readonly SamplerState LinearWrap = new SamplerState();
 
-        private SamplerState(bool wrap)
+        private SamplerState()
         {
-            Wrap = wrap;
         }
-
-        internal bool Wrap { get; private set; }
     }
 
     public class DepthStencilState
