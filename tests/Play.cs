@@ -108,6 +108,30 @@ namespace platformer01.Tests
         /// </summary>
         public static void Level(params string[] tiles)
         {
+            string path = Write(tiles);
+
+            Keyboard.SetState(new KeyboardState());
+            MouseAt(0, 0);
+            LightManager.RemoveAllLights();
+            Game.camera.pos = Vector2.Zero;
+            Game.camera.Zoom = 1;
+            Player.NoClip = false;
+            Player.IsOnCart = false;
+            Player.over_ride_moveSpeed = 0;
+            if (Tiles.EditMode)
+            {
+                Tiles.EditMode = false;
+                Tiles.HideOptionsForm();
+            }
+            Tiles.ReadWorldFromFile(path);
+            Frames(2);
+        }
+
+        /// <summary>
+        /// Writes the level that Level loads, and returns its path.
+        /// </summary>
+        public static string Write(params string[] tiles)
+        {
             string[] grid = new string[128 * 128];
             Action<string> put = t =>
             {
@@ -135,22 +159,7 @@ namespace platformer01.Tests
             }
             string path = Temp("test");
             File.WriteAllText(path, string.Concat(grid));
-
-            Keyboard.SetState(new KeyboardState());
-            MouseAt(0, 0);
-            LightManager.RemoveAllLights();
-            Game.camera.pos = Vector2.Zero;
-            Game.camera.Zoom = 1;
-            Player.NoClip = false;
-            Player.IsOnCart = false;
-            Player.over_ride_moveSpeed = 0;
-            if (Tiles.EditMode)
-            {
-                Tiles.EditMode = false;
-                Tiles.HideOptionsForm();
-            }
-            Tiles.ReadWorldFromFile(path);
-            Frames(2);
+            return path;
         }
 
         public static T Find<T>() where T : Tile

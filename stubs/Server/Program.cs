@@ -84,76 +84,69 @@ namespace platformer01
                 return;
             }
 
-            try
+            PacketTypes type = (PacketTypes)msg.ReadByte();
+            switch (type)
             {
-                PacketTypes type = (PacketTypes)msg.ReadByte();
-                switch (type)
-                {
-                    case PacketTypes.PLAYERPOSITION:
-                        NetOutgoingMessage position = Create(PacketTypes.PLAYERPOSITION);
-                        if (name == null)
-                        {
-                            position.Write("");
-                            position.Write(0);
-                            position.Write(0);
-                            position.Write(0);
-                            server.SendMessage(position, sender, NetDeliveryMethod.ReliableOrdered);
-                        }
-                        else
-                        {
-                            position.Write(name);
-                            position.Write(msg.ReadInt32());
-                            position.Write(msg.ReadInt32());
-                            position.Write(msg.ReadInt32());
-                            server.SendToAll(position, NetDeliveryMethod.ReliableOrdered);
-                        }
-                        break;
-                    case PacketTypes.SERVERGRAPPLE:
+                case PacketTypes.PLAYERPOSITION:
+                    NetOutgoingMessage position = Create(PacketTypes.PLAYERPOSITION);
+                    if (name == null)
+                    {
+                        position.Write("");
+                        position.Write(0);
+                        position.Write(0);
+                        position.Write(0);
+                        server.SendMessage(position, sender, NetDeliveryMethod.ReliableOrdered);
+                    }
+                    else
+                    {
+                        position.Write(name);
+                        position.Write(msg.ReadInt32());
+                        position.Write(msg.ReadInt32());
+                        position.Write(msg.ReadInt32());
+                        server.SendToAll(position, NetDeliveryMethod.ReliableOrdered);
+                    }
+                    break;
+                case PacketTypes.SERVERGRAPPLE:
+                    if (name != null)
+                    {
+                        NetOutgoingMessage grapple = Create(PacketTypes.SERVERGRAPPLE);
+                        grapple.Write(name);
+                        grapple.Write(msg.ReadInt32());
+                        grapple.Write(msg.ReadInt32());
+                        grapple.Write(msg.ReadFloat());
+                        grapple.Write(msg.ReadInt32());
+                        server.SendToAll(grapple, sender, NetDeliveryMethod.ReliableOrdered, 0);
+                    }
+                    break;
+                case PacketTypes.TEXT:
+                    string text = msg.ReadString();
+                    if (text == "first")
+                    {
+                        name = msg.ReadString();
+                        names[sender] = name;
+                        SendText(name + "-connected");
+                        Console.WriteLine(name + " connected");
+                    }
+                    else if (text == "player reset")
+                    {
                         if (name != null)
                         {
-                            NetOutgoingMessage grapple = Create(PacketTypes.SERVERGRAPPLE);
-                            grapple.Write(name);
-                            grapple.Write(msg.ReadInt32());
-                            grapple.Write(msg.ReadInt32());
-                            grapple.Write(msg.ReadFloat());
-                            grapple.Write(msg.ReadInt32());
-                            server.SendToAll(grapple, sender, NetDeliveryMethod.ReliableOrdered, 0);
+                            NetOutgoingMessage reset = Create(PacketTypes.TEXT);
+                            reset.Write(text);
+                            reset.Write(name);
+                            server.SendToAll(reset, NetDeliveryMethod.ReliableOrdered);
                         }
-                        break;
-                    case PacketTypes.TEXT:
-                        string text = msg.ReadString();
-                        if (text == "first")
-                        {
-                            name = msg.ReadString();
-                            names[sender] = name;
-                            SendText(name + "-connected");
-                            Console.WriteLine(name + " connected");
-                        }
-                        else if (text == "player reset")
-                        {
-                            if (name != null)
-                            {
-                                NetOutgoingMessage reset = Create(PacketTypes.TEXT);
-                                reset.Write(text);
-                                reset.Write(name);
-                                server.SendToAll(reset, NetDeliveryMethod.ReliableOrdered);
-                            }
-                        }
-                        else
-                        {
-                            SendText(text);
-                        }
-                        break;
-                    case PacketTypes.CHAT:
-                        NetOutgoingMessage chat = Create(PacketTypes.CHAT);
-                        chat.Write(msg.ReadString());
-                        server.SendToAll(chat, NetDeliveryMethod.ReliableOrdered);
-                        break;
-                }
-            }
-            catch (Exception e) when (e is NetException || e is IndexOutOfRangeException)
-            {
-                // a message shorter than its kind: drop it
+                    }
+                    else
+                    {
+                        SendText(text);
+                    }
+                    break;
+                case PacketTypes.CHAT:
+                    NetOutgoingMessage chat = Create(PacketTypes.CHAT);
+                    chat.Write(msg.ReadString());
+                    server.SendToAll(chat, NetDeliveryMethod.ReliableOrdered);
+                    break;
             }
         }
 

@@ -1,8 +1,9 @@
-// Stand-in for the XNA Framework 4.0: ContentManager and the content types it loads straight from
-// source files (.png textures, .spritefont descriptions, .wav sounds, .fx effects).
+// Stand-in for the XNA Framework 4.0: ContentManager and the content it loads straight from source
+// files: .png textures, .spritefont descriptions, .wav sounds and .fx effects.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 using Microsoft.Xna.Framework.Graphics;
@@ -24,7 +25,7 @@ namespace Microsoft.Xna.Framework.Content
 
     public class ContentManager
     {
-        private readonly IServiceProvider serviceProvider;
+        private readonly IServiceProvider services;
         private readonly Dictionary<string, object> loaded = new Dictionary<string, object>();
 
         public ContentManager(IServiceProvider serviceProvider)
@@ -32,10 +33,10 @@ namespace Microsoft.Xna.Framework.Content
         {
         }
 
-        // Textures get their GraphicsDevice from serviceProvider.GetService(typeof(GraphicsDevice)).
+        // Textures take their device from serviceProvider.GetService(typeof(GraphicsDevice)).
         public ContentManager(IServiceProvider serviceProvider, string rootDirectory)
         {
-            this.serviceProvider = serviceProvider;
+            services = serviceProvider;
             RootDirectory = rootDirectory ?? "";
         }
 
@@ -43,41 +44,31 @@ namespace Microsoft.Xna.Framework.Content
 
         public T Load<T>(string assetName)
         {
-            if (string.IsNullOrEmpty(assetName))
-            {
-                throw new ArgumentNullException("assetName");
-            }
             object asset;
-            if (loaded.TryGetValue(assetName, out asset) && asset is T)
+            if (loaded.TryGetValue(assetName ?? "", out asset) && asset is T)
             {
                 return (T)asset;
             }
-            string extension = typeof(T) == typeof(Texture2D) ? ".png"
-                : typeof(T) == typeof(SpriteFont) ? ".spritefont"
-                : typeof(T) == typeof(Audio.SoundEffect) ? ".wav"
-                : typeof(T) == typeof(Effect) ? ".fx" : null;
-            if (extension == null)
+            Type type = typeof(T);
+            string extension = type == typeof(Texture2D) ? ".png" : type == typeof(SpriteFont) ? ".spritefont"
+                : type == typeof(Audio.SoundEffect) ? ".wav" : type == typeof(Effect) ? ".fx" : null;
+            if (extension == null || string.IsNullOrEmpty(assetName))
             {
-                throw new ContentLoadException("Cannot load asset " + assetName + ": " + typeof(T).Name + " is not supported.");
+                throw new ContentLoadException("Cannot load asset '" + assetName + "' as " + type.Name + ".");
             }
-            string path = Path.Combine(RootDirectory, assetName.Replace('\\', Path.DirectorySeparatorChar) + extension);
+            string path = Path.Combine(RootDirectory, assetName.Replace('\\', '/') + extension);
             if (!File.Exists(path))
             {
-                throw new ContentLoadException("Asset " + assetName + " was not found (" + path + ").");
+                throw new ContentLoadException("Asset '" + assetName + "' was not found: " + path);
             }
             try
             {
-                switch (extension)
-                {
-                    case ".png": asset = LoadTexture(path); break;
-                    case ".spritefont": asset = LoadFont(path); break;
-                    case ".wav": asset = new Audio.SoundEffect(Audio.SoundEffect.ReadDuration(path)); break;
-                    default: asset = new Effect(File.ReadAllText(path)); break;
-                }
+                asset = extension == ".png" ? LoadTexture(path) : extension == ".spritefont" ? LoadFont(path)
+                    : extension == ".wav" ? new Audio.SoundEffect(path) : (object)new Effect(File.ReadAllText(path));
             }
             catch (Exception e)
             {
-                throw new ContentLoadException("Asset " + assetName + " could not be loaded: " + e.Message, e);
+                throw new ContentLoadException("Asset '" + assetName + "' could not be loaded: " + e.Message, e);
             }
             loaded[assetName] = asset;
             return (T)asset;
@@ -87,10 +78,9 @@ namespace Microsoft.Xna.Framework.Content
         {
             foreach (object asset in loaded.Values)
             {
-                IDisposable disposable = asset as IDisposable;
-                if (disposable != null)
+                if (asset is IDisposable)
                 {
-                    disposable.Dispose();
+                    ((IDisposable)asset).Dispose();
                 }
             }
             loaded.Clear();
@@ -98,9 +88,7 @@ namespace Microsoft.Xna.Framework.Content
 
         private Texture2D LoadTexture(string path)
         {
-            GraphicsDevice device = serviceProvider == null ? null : serviceProvider.GetService(typeof(GraphicsDevice)) as GraphicsDevice;
-            using (MemoryStream stream = new MemoryStream(File.ReadAllBytes(path)))
-            using (Bitmap image = new Bitmap(stream))
+            using (Bitmap image = new Bitmap(new MemoryStream(File.ReadAllBytes(path))))
             {
                 Bitmap bitmap = Texture2D.NewBitmap(image.Width, image.Height);
                 using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bitmap))
@@ -108,11 +96,11 @@ namespace Microsoft.Xna.Framework.Content
                     g.CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceCopy;
                     g.DrawImage(image, new System.Drawing.Rectangle(0, 0, image.Width, image.Height));
                 }
-                return new Texture2D(device, bitmap);
+                return new Texture2D(services == null ? null : services.GetService(typeof(GraphicsDevice)) as GraphicsDevice, bitmap);
             }
         }
 
-        // Reads FontName, Size (points, at 96 dpi), Spacing and Style from the XNA font description.
+        // FontName, Size (in points, at 96 dpi), Spacing and Style of an XNA font description.
         private static SpriteFont LoadFont(string path)
         {
             XmlDocument xml = new XmlDocument();
@@ -122,15 +110,14 @@ namespace Microsoft.Xna.Framework.Content
                 XmlNodeList nodes = xml.GetElementsByTagName(name);
                 return nodes.Count > 0 ? nodes[0].InnerText.Trim() : fallback;
             };
-            float size = float.Parse(read("Size", "12"), System.Globalization.CultureInfo.InvariantCulture);
-            float spacing = float.Parse(read("Spacing", "0"), System.Globalization.CultureInfo.InvariantCulture);
             FontStyle style = FontStyle.Regular;
             foreach (string part in read("Style", "Regular").Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 style |= (FontStyle)Enum.Parse(typeof(FontStyle), part, true);
             }
-            Font font = new Font(read("FontName", "Arial"), size * 96f / 72f, style, GraphicsUnit.Pixel);
-            return new SpriteFont(font, spacing);
+            float size = float.Parse(read("Size", "12"), CultureInfo.InvariantCulture) * 96 / 72;
+            return new SpriteFont(new Font(read("FontName", "Arial"), size, style, GraphicsUnit.Pixel),
+                float.Parse(read("Spacing", "0"), CultureInfo.InvariantCulture));
         }
     }
 }
@@ -139,50 +126,37 @@ namespace Microsoft.Xna.Framework.Audio
 {
     public class SoundEffect
     {
-        internal SoundEffect(TimeSpan duration)
-        {
-            Duration = duration;
-        }
-
-        public TimeSpan Duration { get; private set; }
-
-        // Walks the RIFF chunks of a WAVE file: the byte rate from "fmt ", the length from "data".
-        internal static TimeSpan ReadDuration(string path)
+        // Reads the RIFF chunks of a WAVE file: the byte rate from "fmt " and the length of "data".
+        internal SoundEffect(string path)
         {
             using (BinaryReader reader = new BinaryReader(File.OpenRead(path)))
             {
-                if (Tag(reader) != "RIFF" || reader.ReadInt32() < 4 || Tag(reader) != "WAVE")
+                Func<string> tag = () => System.Text.Encoding.ASCII.GetString(reader.ReadBytes(4));
+                if (tag() != "RIFF" || reader.ReadInt32() < 4 || tag() != "WAVE")
                 {
                     throw new InvalidDataException("Not a RIFF WAVE file.");
                 }
-                int byteRate = 0;
-                while (reader.BaseStream.Position + 8 <= reader.BaseStream.Length)
+                long byteRate = 0, length = reader.BaseStream.Length;
+                while (reader.BaseStream.Position + 8 <= length)
                 {
-                    string id = Tag(reader);
-                    long size = Math.Min(reader.ReadUInt32(), reader.BaseStream.Length - reader.BaseStream.Position);
-                    long next = reader.BaseStream.Position + size + (size & 1);
+                    string id = tag();
+                    long size = Math.Min(reader.ReadUInt32(), length - reader.BaseStream.Position), next = reader.BaseStream.Position + size + (size & 1);
                     if (id == "fmt ")
                     {
                         reader.ReadBytes(8);
                         byteRate = reader.ReadInt32();
                     }
-                    else if (id == "data")
+                    else if (id == "data" && byteRate > 0)
                     {
-                        if (byteRate <= 0)
-                        {
-                            throw new InvalidDataException("The data chunk comes before a valid fmt chunk.");
-                        }
-                        return TimeSpan.FromTicks(size * TimeSpan.TicksPerSecond / byteRate);
+                        Duration = TimeSpan.FromTicks(size * TimeSpan.TicksPerSecond / byteRate);
+                        return;
                     }
                     reader.BaseStream.Position = next;
                 }
-                throw new InvalidDataException("The WAVE file has no data chunk.");
+                throw new InvalidDataException("The WAVE file has no fmt chunk followed by a data chunk.");
             }
         }
 
-        private static string Tag(BinaryReader reader)
-        {
-            return System.Text.Encoding.ASCII.GetString(reader.ReadBytes(4));
-        }
+        public TimeSpan Duration { get; private set; }
     }
 }

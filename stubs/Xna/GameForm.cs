@@ -1,5 +1,6 @@
 // Stand-in for the XNA Framework 4.0: the game window, a Windows Forms form that shows the back
 // buffer and feeds Keyboard and Mouse from its events.
+using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
@@ -22,8 +23,7 @@ namespace Microsoft.Xna.Framework
             FormBorderStyle = FormBorderStyle.FixedSingle;
             MaximizeBox = false;
             StartPosition = FormStartPosition.CenterScreen;
-            Bitmap backBuffer = game.GraphicsDevice.BackBuffer;
-            ClientSize = new Size(backBuffer.Width, backBuffer.Height);
+            ClientSize = game.GraphicsDevice.BackBuffer.Size;
         }
 
         public void UpdateCursor()
@@ -47,24 +47,14 @@ namespace Microsoft.Xna.Framework
         {
             Bitmap backBuffer = game.GraphicsDevice.BackBuffer;
             e.Graphics.CompositingMode = CompositingMode.SourceCopy;
-            e.Graphics.InterpolationMode = InterpolationMode.NearestNeighbor;
-            e.Graphics.DrawImage(backBuffer, new System.Drawing.Rectangle(0, 0, backBuffer.Width, backBuffer.Height));
+            e.Graphics.DrawImage(backBuffer, new System.Drawing.Rectangle(System.Drawing.Point.Empty, backBuffer.Size));
         }
 
-        protected override void OnPaintBackground(PaintEventArgs e)
-        {
-        }
+        protected override void OnPaintBackground(PaintEventArgs e) { }
 
         // Arrows, Tab and Enter reach the game instead of moving the focus.
-        protected override bool IsInputKey(WinKeys keyData)
-        {
-            return true;
-        }
-
-        protected override bool ProcessDialogKey(WinKeys keyData)
-        {
-            return false;
-        }
+        protected override bool IsInputKey(WinKeys keyData) { return true; }
+        protected override bool ProcessDialogKey(WinKeys keyData) { return false; }
 
         protected override void OnKeyDown(KeyEventArgs e)
         {
@@ -73,6 +63,7 @@ namespace Microsoft.Xna.Framework
             base.OnKeyDown(e);
         }
 
+        // Releasing the generic Shift, Control or Alt key releases both sides.
         protected override void OnKeyUp(KeyEventArgs e)
         {
             XnaKeys key = Map(e.KeyCode);
@@ -85,7 +76,7 @@ namespace Microsoft.Xna.Framework
             base.OnKeyUp(e);
         }
 
-        protected override void OnDeactivate(System.EventArgs e)
+        protected override void OnDeactivate(EventArgs e)
         {
             Keyboard.SetState(new KeyboardState());
             base.OnDeactivate(e);
@@ -117,14 +108,14 @@ namespace Microsoft.Xna.Framework
             base.OnMouseWheel(e);
         }
 
-        protected override void OnMouseEnter(System.EventArgs e)
+        protected override void OnMouseEnter(EventArgs e)
         {
             mouseInside = true;
             UpdateCursor();
             base.OnMouseEnter(e);
         }
 
-        protected override void OnMouseLeave(System.EventArgs e)
+        protected override void OnMouseLeave(EventArgs e)
         {
             mouseInside = false;
             UpdateCursor();
@@ -134,13 +125,8 @@ namespace Microsoft.Xna.Framework
         // The generic Shift, Control and Alt codes become the left-hand keys.
         private static XnaKeys Map(WinKeys code)
         {
-            switch (code)
-            {
-                case WinKeys.ShiftKey: return XnaKeys.LeftShift;
-                case WinKeys.ControlKey: return XnaKeys.LeftControl;
-                case WinKeys.Menu: return XnaKeys.LeftAlt;
-                default: return (XnaKeys)(int)code;
-            }
+            return code == WinKeys.ShiftKey ? XnaKeys.LeftShift : code == WinKeys.ControlKey ? XnaKeys.LeftControl
+                : code == WinKeys.Menu ? XnaKeys.LeftAlt : (XnaKeys)(int)code;
         }
     }
 }
