@@ -154,13 +154,16 @@ namespace platformer01
                 }
             }
 
-            if (LevelSelector.Visible && LevelSelector.listBox1.SelectedItem != null && LevelSelector.listBox1.SelectedItem != selectedLevel)
+            if (LevelSelector.Visible && LevelSelector.listBox1.SelectedItem != selectedLevel)
             {
                 selectedLevel = LevelSelector.listBox1.SelectedItem;
-                LevelPath = (string)selectedLevel;
-                if (client != null)
+                if (selectedLevel != null)
                 {
-                    client.SendLevel(LevelPath);
+                    LevelPath = (string)selectedLevel;
+                    if (client != null)
+                    {
+                        client.SendLevel(LevelPath);
+                    }
                 }
             }
 

@@ -57,6 +57,8 @@ namespace platformer01.Tests
             try
             {
                 Assert.Contains("Maps/level1.tile", selector.listBox1.Items.Cast<string>());
+                selector.listBox1.SelectedItem = null;
+                Play.Frames(1);
                 selector.listBox1.SelectedItem = "Maps/level1.tile";
                 Game1.LevelPath = "";
                 Play.Frames(1);

@@ -123,6 +123,7 @@ namespace platformer01.Tests
             Assert.True(Game1.LevelSelector.Visible);
             Game1.LevelPath = "";
             Game1.LevelSelector.listBox1.SelectedItem = null;
+            Frames(1);
             Game1.LevelSelector.listBox1.SelectedItem = "Maps/level1.tile";
             Until(() => bob.chat.Contains("Level Changed") && Alice.chat.Contains("Level Changed"));
             Assert.Equal("Maps/level1.tile", Game1.LevelPath);
