@@ -1,5 +1,6 @@
 // Stand-in for the XNA Framework 4.0: the game window, a Windows Forms form that shows the back
-// buffer and feeds Keyboard and Mouse from its events.
+// buffer and feeds Mouse from its events, and Keyboard from the keys of every window of the game,
+// as the keyboard state of XNA's thread sees them.
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
@@ -10,8 +11,10 @@ using XnaKeys = Microsoft.Xna.Framework.Input.Keys;
 
 namespace Microsoft.Xna.Framework
 {
-    internal sealed class GameForm : Form
+    internal sealed class GameForm : Form, IMessageFilter
     {
+        private const int WM_KEYDOWN = 0x100, WM_KEYUP = 0x101, WM_SYSKEYDOWN = 0x104, WM_SYSKEYUP = 0x105;
+
         private readonly Game game;
         private bool cursorHidden, mouseInside;
 
@@ -24,6 +27,7 @@ namespace Microsoft.Xna.Framework
             MaximizeBox = false;
             StartPosition = FormStartPosition.CenterScreen;
             ClientSize = game.GraphicsDevice.BackBuffer.Size;
+            Application.AddMessageFilter(this);
         }
 
         public void UpdateCursor()
@@ -56,24 +60,21 @@ namespace Microsoft.Xna.Framework
         protected override bool IsInputKey(WinKeys keyData) { return true; }
         protected override bool ProcessDialogKey(WinKeys keyData) { return false; }
 
-        protected override void OnKeyDown(KeyEventArgs e)
+        public bool PreFilterMessage(ref Message m)
         {
-            Keyboard.SetKey(Map(e.KeyCode), true);
-            e.Handled = true;
-            base.OnKeyDown(e);
-        }
-
-        // Releasing the generic Shift, Control or Alt key releases both sides.
-        protected override void OnKeyUp(KeyEventArgs e)
-        {
-            XnaKeys key = Map(e.KeyCode);
-            Keyboard.SetKey(key, false);
-            if (e.KeyCode == WinKeys.ShiftKey || e.KeyCode == WinKeys.ControlKey || e.KeyCode == WinKeys.Menu)
+            if (m.Msg == WM_KEYDOWN || m.Msg == WM_SYSKEYDOWN || m.Msg == WM_KEYUP || m.Msg == WM_SYSKEYUP)
             {
-                Keyboard.SetKey(key + 1, false);
+                WinKeys code = (WinKeys)((int)m.WParam.ToInt64() & 0xFFFF);
+                bool down = m.Msg == WM_KEYDOWN || m.Msg == WM_SYSKEYDOWN;
+                XnaKeys key = Map(code);
+                Keyboard.SetKey(key, down);
+                // Releasing the generic Shift, Control or Alt key releases both sides.
+                if (!down && (code == WinKeys.ShiftKey || code == WinKeys.ControlKey || code == WinKeys.Menu))
+                {
+                    Keyboard.SetKey(key + 1, false);
+                }
             }
-            e.Handled = true;
-            base.OnKeyUp(e);
+            return false;
         }
 
         protected override void OnDeactivate(EventArgs e)

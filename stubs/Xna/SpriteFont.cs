@@ -47,7 +47,8 @@ namespace Microsoft.Xna.Framework.Graphics
             Vector2 size = MeasureString(text);
             if (size.X > 0)
             {
-                Bitmap bitmap = Texture2D.NewBitmap((int)Math.Ceiling(size.X) + 2, (int)size.Y);
+                // A few pixels below the last line keep underscores and descenders.
+                Bitmap bitmap = Texture2D.NewBitmap((int)Math.Ceiling(size.X) + 2, (int)size.Y + 4);
                 using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bitmap))
                 {
                     g.TextRenderingHint = TextRenderingHint.AntiAlias;
