@@ -126,6 +126,34 @@ namespace platformer01.Tests
         }
 
         [Fact]
+        public void Turned_sideways_the_scene_shows_the_wall_where_the_mouse_aims_the_grapple()
+        {
+            string wall = "";
+            for (int x = 480; x < 576; x += 32)
+            {
+                for (int y = 320; y < 416; y += 32)
+                {
+                    wall += Play.Tile(x, y, 1);
+                }
+            }
+            Play.Level(wall);
+            Game1.Scene_Rotation = RotationTypes.Left;
+            Play.Frames(1);
+
+            // Turned a quarter, a point p of the scene shows at (window_width - p.Y, p.X).
+            Vector2 camera = Play.Game.camera.pos;
+            int mouseX = 1280 - (368 - (int)camera.Y);
+            int mouseY = 528 - (int)camera.X;
+            Assert.True(Play.Pixel(mouseX, mouseY).R > 200);
+            Assert.True(Play.Pixel(1280 - (250 - (int)camera.Y), mouseY).R < 50);
+
+            Play.MouseAt(mouseX, mouseY);
+            Play.Tap(Keys.F);
+            Play.Frames(30);
+            Assert.True(Play.Player.grappleIsAttached);
+        }
+
+        [Fact]
         public void A_grapple_field_resets_the_grapple_before_it_reaches_its_full_length()
         {
             Play.Level(Play.Tile(320, 480, 2, "up"), Play.Tile(352, 480, 2, "up"));
