@@ -1,4 +1,4 @@
-// Stand-in for the XNA Framework 4.0: keyboard and mouse input, fed by the game window's events.
+// Stand-in for the XNA Framework 4.0: keyboard and mouse input, fed by the game window (see GameForm).
 using System.Collections.Generic;
 using System.Windows.Forms;
 
