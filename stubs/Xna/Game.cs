@@ -1,10 +1,12 @@
 // Stand-in for the XNA Framework 4.0: Game, its components, GameTime, GameWindow and
-// GraphicsDeviceManager. Run() drives the game from a Windows Forms timer on the UI thread.
+// GraphicsDeviceManager. Run() paces the game at 60 ticks a second from a thread that runs each
+// tick on the UI thread: one update and one draw while a frame fits in 1/60 s.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.ExceptionServices;
+using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
@@ -152,7 +154,6 @@ namespace Microsoft.Xna.Framework
         private const int MaxUpdates = 5;
         private readonly Stopwatch clock = new Stopwatch();
         private GameForm form;
-        private Timer timer;
         private TimeSpan total, last, owed;
         private bool initialized, ticking, exitRequested, exitRaised, disposed, mouseVisible;
         private Exception failure;
@@ -195,14 +196,12 @@ namespace Microsoft.Xna.Framework
                 }
                 else
                 {
-                    // Mono fires this timer about 33 times a second; Tick still runs 60 updates a second.
-                    timer = new Timer { Interval = 16 };
-                    timer.Tick += Tick;
+                    // Mono fires a Windows Forms timer only about 33 times a second, so a thread keeps the pace.
                     clock.Restart();
                     last = owed = TimeSpan.Zero;
-                    timer.Start();
+                    Thread pacer = new Thread(Pace) { IsBackground = true };
+                    form.Shown += delegate { pacer.Start(form); };
                     Application.Run(form);
-                    timer.Dispose();
                 }
                 foreach (GameComponent component in Components.Snapshot())
                 {
@@ -366,10 +365,45 @@ namespace Microsoft.Xna.Framework
             Draw(gameTime);
         }
 
-        // Skips ticks that come while one is still running (modal dialogs keep the timer firing).
-        // Like XNA's fixed time step, a tick runs one update for each 1/60 s that has passed (at most
-        // five; a longer backlog is dropped) and then draws once.
-        private void Tick(object sender, EventArgs e)
+        // Waits on the clock for each 1/60 s and runs Tick on the UI thread; a tick that is due
+        // while the last one ran late follows at once, and Tick catches up.
+        private void Pace(object window)
+        {
+            Form target = (Form)window;
+            MethodInvoker tick = Tick;
+            TimeSpan next = TimeSpan.Zero, wait;
+            try
+            {
+                for (;;)
+                {
+                    next += FrameTime;
+                    while ((wait = next - clock.Elapsed) > TimeSpan.Zero)
+                    {
+                        Thread.Sleep(wait);
+                    }
+                    if (exitRequested)
+                    {
+                        return;
+                    }
+                    if (-wait > FrameTime)
+                    {
+                        next = clock.Elapsed;
+                    }
+                    target.Invoke(tick);
+                }
+            }
+            catch (ObjectDisposedException)
+            {
+            }
+            catch (InvalidOperationException)
+            {
+            }
+        }
+
+        // Skips ticks that come while one is still running (modal dialogs keep the window's messages
+        // flowing). Like XNA's fixed time step, a tick runs one update for each 1/60 s that has passed
+        // (at most five; a longer backlog is dropped) and then draws once.
+        private void Tick()
         {
             if (ticking || exitRequested)
             {
@@ -396,7 +430,6 @@ namespace Microsoft.Xna.Framework
             {
                 failure = ex;
                 exitRequested = true;
-                timer.Stop();
                 form.Close();
             }
             finally
