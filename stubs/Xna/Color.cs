@@ -20,11 +20,6 @@ namespace Microsoft.Xna.Framework
             this.a = Clamp(a);
         }
 
-        public Color(float r, float g, float b)
-            : this(r, g, b, 1f)
-        {
-        }
-
         public Color(float r, float g, float b, float a)
             : this(ToByte(r), ToByte(g), ToByte(b), ToByte(a))
         {
@@ -33,7 +28,6 @@ namespace Microsoft.Xna.Framework
         public byte R { get { return r; } set { r = value; } }
         public byte G { get { return g; } set { g = value; } }
         public byte B { get { return b; } set { b = value; } }
-        public byte A { get { return a; } set { a = value; } }
 
         public static Color White { get { return new Color(255, 255, 255); } }
         public static Color Black { get { return new Color(0, 0, 0); } }
@@ -50,7 +44,6 @@ namespace Microsoft.Xna.Framework
         public static Color Orange { get { return new Color(255, 165, 0); } }
         public static Color Red { get { return new Color(255, 0, 0); } }
         public static Color Yellow { get { return new Color(255, 255, 0); } }
-        public static Color CornflowerBlue { get { return new Color(100, 149, 237); } }
 
         public static Color operator *(Color value, float scale)
         {

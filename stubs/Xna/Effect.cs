@@ -1,5 +1,5 @@
-// Stand-in for the XNA Framework 4.0: Effect, read from the .fx source text. Techniques, passes and
-// parameters are found by name and parameter values are kept; no shader runs.
+// Stand-in for the XNA Framework 4.0: Effect, read from the .fx source text. Techniques and
+// parameters are found by name and a technique's passes are counted; no shader runs.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -18,9 +18,9 @@ namespace Microsoft.Xna.Framework.Graphics
             foreach (Match m in Regex.Matches(text, @"\btechnique\w*\s+(\w+)[^{;]*\{"))
             {
                 List<EffectPass> passes = new List<EffectPass>();
-                foreach (Match p in Regex.Matches(Block(text, m.Index + m.Length - 1), @"\bpass\s+(\w+)"))
+                foreach (Match p in Regex.Matches(Block(text, m.Index + m.Length - 1), @"\bpass\s+\w+"))
                 {
-                    passes.Add(new EffectPass(p.Groups[1].Value));
+                    passes.Add(new EffectPass());
                 }
                 techniques.Add(new EffectTechnique(m.Groups[1].Value, new EffectPassCollection(passes)));
             }
@@ -93,36 +93,24 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class EffectPass
     {
-        internal EffectPass(string name)
+        internal EffectPass()
         {
-            Name = name;
         }
-
-        public string Name { get; private set; }
 
         public void Apply() { }
     }
 
     public class EffectParameter
     {
-        internal EffectParameter(string name)
+        internal EffectParameter()
         {
-            Name = name;
         }
 
-        public string Name { get; private set; }
-        internal object Value { get; private set; }
-
-        public void SetValue(float value) { Value = value; }
-        public void SetValue(Vector2 value) { Value = value; }
-        public void SetValue(Vector3 value) { Value = value; }
-        public void SetValue(Texture2D value) { Value = value; }
-        public void SetValue(Matrix value) { Value = value; }
-        public void SetValue(bool value) { Value = value; }
-        public void SetValue(int value) { Value = value; }
+        public void SetValue(Vector2 value) { }
+        public void SetValue(Texture2D value) { }
     }
 
-    public class EffectTechniqueCollection : IEnumerable<EffectTechnique>
+    public class EffectTechniqueCollection
     {
         private readonly List<EffectTechnique> items;
 
@@ -131,11 +119,7 @@ namespace Microsoft.Xna.Framework.Graphics
             this.items = items;
         }
 
-        public int Count { get { return items.Count; } }
-        public EffectTechnique this[int index] { get { return items[index]; } }
         public EffectTechnique this[string name] { get { return items.FirstOrDefault(t => t.Name == name); } }
-        public IEnumerator<EffectTechnique> GetEnumerator() { return items.GetEnumerator(); }
-        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 
     public class EffectPassCollection : IEnumerable<EffectPass>
@@ -147,9 +131,6 @@ namespace Microsoft.Xna.Framework.Graphics
             this.items = items;
         }
 
-        public int Count { get { return items.Count; } }
-        public EffectPass this[int index] { get { return items[index]; } }
-        public EffectPass this[string name] { get { return items.FirstOrDefault(p => p.Name == name); } }
         public IEnumerator<EffectPass> GetEnumerator() { return items.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
@@ -163,7 +144,7 @@ namespace Microsoft.Xna.Framework.Graphics
         {
             foreach (string name in names)
             {
-                items[name] = new EffectParameter(name);
+                items[name] = new EffectParameter();
             }
         }
 

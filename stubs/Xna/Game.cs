@@ -1,8 +1,7 @@
-// Stand-in for the XNA Framework 4.0: Game, its components, GameTime, GameWindow and
-// GraphicsDeviceManager. Run() paces the game at 60 ticks a second from a thread that runs each
-// tick on the UI thread: one update and one draw while a frame fits in 1/60 s.
+// Stand-in for the XNA Framework 4.0: Game, its components, GameTime and GraphicsDeviceManager.
+// Run() paces the game at 60 ticks a second from a thread that runs each tick on the UI thread:
+// one update and one draw while a frame fits in 1/60 s.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.ExceptionServices;
@@ -15,11 +14,6 @@ namespace Microsoft.Xna.Framework
 {
     public class GameTime
     {
-        public GameTime()
-            : this(TimeSpan.Zero, TimeSpan.Zero)
-        {
-        }
-
         public GameTime(TimeSpan totalGameTime, TimeSpan elapsedGameTime)
         {
             TotalGameTime = totalGameTime;
@@ -28,31 +22,6 @@ namespace Microsoft.Xna.Framework
 
         public TimeSpan TotalGameTime { get; private set; }
         public TimeSpan ElapsedGameTime { get; private set; }
-    }
-
-    public class GameWindow
-    {
-        private string title = AppDomain.CurrentDomain.FriendlyName.Replace(".exe", "");
-
-        internal GameWindow()
-        {
-        }
-
-        public string Title
-        {
-            get { return title; }
-            set { title = value ?? ""; Apply(); }
-        }
-
-        internal Form Form { get; set; }
-
-        internal void Apply()
-        {
-            if (Form != null)
-            {
-                Form.Text = title;
-            }
-        }
     }
 
     public class GameComponent
@@ -93,7 +62,7 @@ namespace Microsoft.Xna.Framework
         internal void Unload() { UnloadContent(); }
     }
 
-    public class GameComponentCollection : IEnumerable<GameComponent>
+    public class GameComponentCollection
     {
         private readonly List<GameComponent> components = new List<GameComponent>();
         private readonly Game game;
@@ -102,8 +71,6 @@ namespace Microsoft.Xna.Framework
         {
             this.game = game;
         }
-
-        public int Count { get { return components.Count; } }
 
         // A component added after the game has initialized its components is initialized at once.
         public void Add(GameComponent item)
@@ -119,9 +86,6 @@ namespace Microsoft.Xna.Framework
             }
         }
 
-        public bool Remove(GameComponent item) { return components.Remove(item); }
-        public IEnumerator<GameComponent> GetEnumerator() { return components.GetEnumerator(); }
-        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
         internal GameComponent[] Snapshot() { return components.ToArray(); }
     }
 
@@ -144,8 +108,6 @@ namespace Microsoft.Xna.Framework
 
         public int PreferredBackBufferWidth { get; set; }
         public int PreferredBackBufferHeight { get; set; }
-
-        public void ApplyChanges() { game.ApplyBackBufferSize(); }
     }
 
     public class Game : IDisposable
@@ -160,7 +122,6 @@ namespace Microsoft.Xna.Framework
 
         public Game()
         {
-            Window = new GameWindow();
             Components = new GameComponentCollection(this);
             Content = new ContentManager(new Services(this));
         }
@@ -170,7 +131,6 @@ namespace Microsoft.Xna.Framework
         public ContentManager Content { get; private set; }
         public GraphicsDevice GraphicsDevice { get; private set; }
         public GameComponentCollection Components { get; private set; }
-        public GameWindow Window { get; private set; }
 
         public bool IsMouseVisible
         {
@@ -214,7 +174,6 @@ namespace Microsoft.Xna.Framework
             }
             finally
             {
-                Input.Mouse.Window = Window.Form = null;
                 form.Dispose();
                 form = null;
             }
@@ -307,18 +266,6 @@ namespace Microsoft.Xna.Framework
             }
         }
 
-        internal void ApplyBackBufferSize()
-        {
-            if (GraphicsDevice != null)
-            {
-                GraphicsDevice.Resize(GraphicsManager.PreferredBackBufferWidth, GraphicsManager.PreferredBackBufferHeight);
-                if (form != null)
-                {
-                    form.ClientSize = new System.Drawing.Size(GraphicsManager.PreferredBackBufferWidth, GraphicsManager.PreferredBackBufferHeight);
-                }
-            }
-        }
-
         // Makes the device (and the window), then initializes the game once.
         private void Start(bool window)
         {
@@ -337,9 +284,6 @@ namespace Microsoft.Xna.Framework
                         RaiseExiting();
                     }
                 };
-                Window.Form = form;
-                Window.Apply();
-                Input.Mouse.Window = form;
             }
             if (!initialized)
             {

@@ -21,6 +21,7 @@ namespace Microsoft.Xna.Framework
         public GameForm(Game game)
         {
             this.game = game;
+            Text = AppDomain.CurrentDomain.FriendlyName.Replace(".exe", "");
             SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.OptimizedDoubleBuffer, true);
             DoubleBuffered = true;
             FormBorderStyle = FormBorderStyle.FixedSingle;

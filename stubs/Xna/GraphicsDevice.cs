@@ -23,11 +23,8 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public struct Viewport
     {
-        public int X { get; set; }
-        public int Y { get; set; }
         public int Width { get; set; }
         public int Height { get; set; }
-        public Rectangle Bounds { get { return new Rectangle(X, Y, Width, Height); } }
     }
 
     public struct VertexPositionTexture
@@ -103,15 +100,6 @@ namespace Microsoft.Xna.Framework.Graphics
         {
             Texture2D.CopyPixels(BackBuffer, data, false);
         }
-
-        internal void Resize(int width, int height)
-        {
-            if (width != BackBuffer.Width || height != BackBuffer.Height)
-            {
-                BackBuffer.Dispose();
-                BackBuffer = Texture2D.NewBitmap(width, height);
-            }
-        }
     }
 
     public abstract class Texture : IDisposable
@@ -169,7 +157,6 @@ namespace Microsoft.Xna.Framework.Graphics
         }
 
         public void SetData<T>(T[] data) where T : struct { CopyPixels(Live, data, true); }
-        public void GetData<T>(T[] data) where T : struct { CopyPixels(Live, data, false); }
 
         public override void Dispose()
         {

@@ -1,5 +1,4 @@
 // Stand-in for the XNA Framework 4.0: keyboard and mouse input, fed by the game window (see GameForm).
-using System.Collections.Generic;
 using System.Windows.Forms;
 
 namespace Microsoft.Xna.Framework.Input
@@ -45,19 +44,6 @@ namespace Microsoft.Xna.Framework.Input
         }
 
         public bool IsKeyUp(Keys key) { return !IsKeyDown(key); }
-
-        public Keys[] GetPressedKeys()
-        {
-            List<Keys> keys = new List<Keys>();
-            for (int code = 1; code < 256; code++)
-            {
-                if (IsKeyDown((Keys)code))
-                {
-                    keys.Add((Keys)code);
-                }
-            }
-            return keys.ToArray();
-        }
 
         internal void Set(Keys key, bool down)
         {
@@ -131,24 +117,11 @@ namespace Microsoft.Xna.Framework.Input
         private static readonly object sync = new object();
         private static MouseState state;
 
-        // The open game window, if any: SetPosition moves the real cursor over it.
-        internal static Control Window;
-
         public static MouseState GetState()
         {
             lock (sync)
             {
                 return state;
-            }
-        }
-
-        public static void SetPosition(int x, int y)
-        {
-            Move(x, y);
-            Control window = Window;
-            if (window != null && window.IsHandleCreated)
-            {
-                Cursor.Position = window.PointToScreen(new System.Drawing.Point(x, y));
             }
         }
 

@@ -21,33 +21,20 @@ namespace Microsoft.Xna.Framework
 
         public static Vector2 Zero { get { return new Vector2(0, 0); } }
         public static Vector2 One { get { return new Vector2(1, 1); } }
-        public static Vector2 UnitX { get { return new Vector2(1, 0); } }
-        public static Vector2 UnitY { get { return new Vector2(0, 1); } }
 
         public float Length() { return (float)Math.Sqrt(X * X + Y * Y); }
-        public float LengthSquared() { return X * X + Y * Y; }
         public static float Distance(Vector2 value1, Vector2 value2) { return (value1 - value2).Length(); }
-        public static Vector2 Normalize(Vector2 value) { return value / value.Length(); }
 
         public static Vector2 Lerp(Vector2 value1, Vector2 value2, float amount)
         {
             return value1 + (value2 - value1) * amount;
         }
 
-        public static Vector2 Transform(Vector2 position, Matrix matrix)
-        {
-            return new Vector2(position.X * matrix.M11 + position.Y * matrix.M21 + matrix.M41,
-                position.X * matrix.M12 + position.Y * matrix.M22 + matrix.M42);
-        }
-
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.X + b.X, a.Y + b.Y); }
         public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.X - b.X, a.Y - b.Y); }
         public static Vector2 operator -(Vector2 a) { return new Vector2(-a.X, -a.Y); }
-        public static Vector2 operator *(Vector2 a, Vector2 b) { return new Vector2(a.X * b.X, a.Y * b.Y); }
         public static Vector2 operator *(Vector2 a, float s) { return new Vector2(a.X * s, a.Y * s); }
-        public static Vector2 operator *(float s, Vector2 a) { return new Vector2(a.X * s, a.Y * s); }
         public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.X / d, a.Y / d); }
-        public static Vector2 operator /(Vector2 a, Vector2 b) { return new Vector2(a.X / b.X, a.Y / b.Y); }
         public static bool operator ==(Vector2 a, Vector2 b) { return a.X == b.X && a.Y == b.Y; }
         public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
 
@@ -69,8 +56,6 @@ namespace Microsoft.Xna.Framework
             Y = y;
             Z = z;
         }
-
-        public static Vector3 Zero { get { return new Vector3(0, 0, 0); } }
     }
 
     // Row vectors: v' = v * M, with the translation in M41..M43.
@@ -98,11 +83,6 @@ namespace Microsoft.Xna.Framework
             return new Matrix { M11 = scales.X, M22 = scales.Y, M33 = scales.Z, M44 = 1 };
         }
 
-        public static Matrix CreateScale(float scale)
-        {
-            return CreateScale(new Vector3(scale, scale, scale));
-        }
-
         public static Matrix CreateRotationZ(float radians)
         {
             float c = (float)Math.Cos(radians), s = (float)Math.Sin(radians);
@@ -122,58 +102,6 @@ namespace Microsoft.Xna.Framework
             return FromArray(r);
         }
 
-        // Gauss-Jordan elimination; a singular matrix gives NaN everywhere, as a determinant-based inverse does.
-        public static Matrix Invert(Matrix matrix)
-        {
-            float[] f = matrix.ToArray(), r = new float[16];
-            double[,] m = new double[4, 8];
-            for (int i = 0; i < 16; i++)
-            {
-                m[i / 4, i % 4] = f[i];
-                m[i / 4, i % 4 + 4] = i / 4 == i % 4 ? 1 : 0;
-            }
-            for (int col = 0; col < 4; col++)
-            {
-                int pivot = col;
-                for (int row = col + 1; row < 4; row++)
-                {
-                    pivot = Math.Abs(m[row, col]) > Math.Abs(m[pivot, col]) ? row : pivot;
-                }
-                double p = m[pivot, col];
-                if (Math.Abs(p) < 1e-12)
-                {
-                    for (int i = 0; i < 16; i++)
-                    {
-                        r[i] = float.NaN;
-                    }
-                    return FromArray(r);
-                }
-                for (int j = 0; j < 8; j++)
-                {
-                    double t = m[col, j];
-                    m[col, j] = m[pivot, j];
-                    m[pivot, j] = t;
-                }
-                for (int j = 0; j < 8; j++)
-                {
-                    m[col, j] /= p;
-                }
-                for (int row = 0; row < 4; row++)
-                {
-                    double factor = row == col ? 0 : m[row, col];
-                    for (int j = 0; j < 8; j++)
-                    {
-                        m[row, j] -= factor * m[col, j];
-                    }
-                }
-            }
-            for (int i = 0; i < 16; i++)
-            {
-                r[i] = (float)m[i / 4, i % 4 + 4];
-            }
-            return FromArray(r);
-        }
-
         private float[] ToArray()
         {
             return new[] { M11, M12, M13, M14, M21, M22, M23, M24, M31, M32, M33, M34, M41, M42, M43, M44 };
@@ -186,18 +114,6 @@ namespace Microsoft.Xna.Framework
                 M11 = r[0], M12 = r[1], M13 = r[2], M14 = r[3], M21 = r[4], M22 = r[5], M23 = r[6], M24 = r[7],
                 M31 = r[8], M32 = r[9], M33 = r[10], M34 = r[11], M41 = r[12], M42 = r[13], M43 = r[14], M44 = r[15]
             };
-        }
-    }
-
-    public struct Point
-    {
-        public int X;
-        public int Y;
-
-        public Point(int x, int y)
-        {
-            X = x;
-            Y = y;
         }
     }
 
@@ -216,21 +132,14 @@ namespace Microsoft.Xna.Framework
             Height = height;
         }
 
-        public static Rectangle Empty { get { return new Rectangle(); } }
         public int Left { get { return X; } }
         public int Right { get { return X + Width; } }
         public int Top { get { return Y; } }
         public int Bottom { get { return Y + Height; } }
-        public Point Center { get { return new Point(X + Width / 2, Y + Height / 2); } }
 
         public bool Intersects(Rectangle value)
         {
             return value.Left < Right && Left < value.Right && value.Top < Bottom && Top < value.Bottom;
-        }
-
-        public bool Contains(int x, int y)
-        {
-            return X <= x && x < Right && Y <= y && y < Bottom;
         }
 
         public static bool operator ==(Rectangle a, Rectangle b)
@@ -246,13 +155,7 @@ namespace Microsoft.Xna.Framework
 
     public static class MathHelper
     {
-        public const float Pi = (float)Math.PI;
-        public const float PiOver2 = (float)(Math.PI / 2);
-        public const float TwoPi = (float)(Math.PI * 2);
-
         public static float ToRadians(float degrees) { return (float)(degrees * Math.PI / 180.0); }
-        public static float ToDegrees(float radians) { return (float)(radians * 180.0 / Math.PI); }
         public static float Clamp(float value, float min, float max) { return value < min ? min : (value > max ? max : value); }
-        public static float Lerp(float value1, float value2, float amount) { return value1 + (value2 - value1) * amount; }
     }
 }

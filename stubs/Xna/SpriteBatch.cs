@@ -37,18 +37,6 @@ namespace Microsoft.Xna.Framework.Graphics
             Begin(sortMode, blendState, null, null, null, null, Matrix.Identity);
         }
 
-        public void Begin(SpriteSortMode sortMode, BlendState blendState, SamplerState samplerState,
-            DepthStencilState depthStencilState, RasterizerState rasterizerState)
-        {
-            Begin(sortMode, blendState, samplerState, depthStencilState, rasterizerState, null, Matrix.Identity);
-        }
-
-        public void Begin(SpriteSortMode sortMode, BlendState blendState, SamplerState samplerState,
-            DepthStencilState depthStencilState, RasterizerState rasterizerState, Effect effect)
-        {
-            Begin(sortMode, blendState, samplerState, depthStencilState, rasterizerState, effect, Matrix.Identity);
-        }
-
         // The sampler, depth, rasterizer and effect arguments are accepted and have no effect.
         public void Begin(SpriteSortMode sortMode, BlendState blendState, SamplerState samplerState,
             DepthStencilState depthStencilState, RasterizerState rasterizerState, Effect effect, Matrix transformMatrix)
@@ -89,16 +77,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public void Draw(Texture2D texture, Rectangle destinationRectangle, Color color)
         {
             Draw(texture, destinationRectangle, null, color, 0, Vector2.Zero, SpriteEffects.None, 0);
-        }
-
-        public void Draw(Texture2D texture, Vector2 position, Rectangle? sourceRectangle, Color color)
-        {
-            Draw(texture, position, sourceRectangle, color, 0, Vector2.Zero, 1f, SpriteEffects.None, 0);
-        }
-
-        public void Draw(Texture2D texture, Rectangle destinationRectangle, Rectangle? sourceRectangle, Color color)
-        {
-            Draw(texture, destinationRectangle, sourceRectangle, color, 0, Vector2.Zero, SpriteEffects.None, 0);
         }
 
         public void Draw(Texture2D texture, Rectangle destinationRectangle, Rectangle? sourceRectangle, Color color,

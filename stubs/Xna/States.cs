@@ -28,10 +28,8 @@ namespace Microsoft.Xna.Framework.Graphics
         private Blend colorSource = Blend.One, colorDestination = Blend.Zero, alphaSource = Blend.One, alphaDestination = Blend.Zero;
         private bool builtIn;
 
-        public static readonly BlendState Opaque = BuiltIn(Blend.One, Blend.Zero);
         public static readonly BlendState AlphaBlend = BuiltIn(Blend.One, Blend.InverseSourceAlpha);
         public static readonly BlendState Additive = BuiltIn(Blend.SourceAlpha, Blend.One);
-        public static readonly BlendState NonPremultiplied = BuiltIn(Blend.SourceAlpha, Blend.InverseSourceAlpha);
 
         public Blend ColorSourceBlend { get { return colorSource; } set { colorSource = Check(value); } }
         public Blend ColorDestinationBlend { get { return colorDestination; } set { colorDestination = Check(value); } }
@@ -61,11 +59,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class SamplerState
     {
-        public static readonly SamplerState PointClamp = new SamplerState();
-        public static readonly SamplerState LinearClamp = new SamplerState();
-        public static readonly SamplerState PointWrap = new SamplerState();
-        public static readonly SamplerState LinearWrap = new SamplerState();
-
         private SamplerState()
         {
         }
@@ -73,10 +66,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class DepthStencilState
     {
-        public static readonly DepthStencilState None = new DepthStencilState();
-        public static readonly DepthStencilState Default = new DepthStencilState();
-        public static readonly DepthStencilState DepthRead = new DepthStencilState();
-
         private DepthStencilState()
         {
         }
@@ -84,9 +73,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class RasterizerState
     {
-        public static readonly RasterizerState CullNone = new RasterizerState();
-        public static readonly RasterizerState CullCounterClockwise = new RasterizerState();
-
         private RasterizerState()
         {
         }
