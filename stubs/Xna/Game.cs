@@ -1,6 +1,7 @@
 // Stand-in for the XNA Framework 4.0: Game, its components, GameTime and GraphicsDeviceManager.
-// Run() paces the game at 60 ticks a second from a thread that runs each tick on the UI thread:
-// one update and one draw while a frame fits in 1/60 s.
+// Run() ticks the game from Application.Idle, so only once the window has handled the events that
+// wait, as XNA's loop does; a thread wakes the loop every 1/60 s. One update and one draw while a
+// frame fits in 1/60 s, and each tick's frame is painted when the tick ends.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -160,8 +161,11 @@ namespace Microsoft.Xna.Framework
                     clock.Restart();
                     last = owed = TimeSpan.Zero;
                     Thread pacer = new Thread(Pace) { IsBackground = true };
+                    EventHandler idle = delegate { Tick(); };
                     form.Shown += delegate { pacer.Start(form); };
+                    Application.Idle += idle;
                     Application.Run(form);
+                    Application.Idle -= idle;
                 }
                 foreach (GameComponent component in Components.Snapshot())
                 {
@@ -309,12 +313,12 @@ namespace Microsoft.Xna.Framework
             Draw(gameTime);
         }
 
-        // Waits on the clock for each 1/60 s and runs Tick on the UI thread; a tick that is due
-        // while the last one ran late follows at once, and Tick catches up.
+        // Waits on the clock for each 1/60 s and posts an empty message to the window, so its loop
+        // goes idle once more and ticks; when ticks run late, Tick catches up.
         private void Pace(object window)
         {
             Form target = (Form)window;
-            MethodInvoker tick = Tick;
+            MethodInvoker wake = delegate { };
             TimeSpan next = TimeSpan.Zero, wait;
             try
             {
@@ -333,7 +337,7 @@ namespace Microsoft.Xna.Framework
                     {
                         next = clock.Elapsed;
                     }
-                    target.Invoke(tick);
+                    target.BeginInvoke(wake);
                 }
             }
             catch (ObjectDisposedException)
@@ -344,9 +348,10 @@ namespace Microsoft.Xna.Framework
             }
         }
 
-        // Skips ticks that come while one is still running (modal dialogs keep the window's messages
-        // flowing). Like XNA's fixed time step, a tick runs one update for each 1/60 s that has passed
-        // (at most five; a longer backlog is dropped) and then draws once.
+        // Runs when the window's queue is empty. Skips ticks that come while one is still running
+        // (modal dialogs keep the window's messages flowing). Like XNA's fixed time step, a tick runs
+        // one update for each 1/60 s that has passed (at most five; a longer backlog is dropped),
+        // draws once and paints the frame at once, before the next wake message is handled.
         private void Tick()
         {
             if (ticking || exitRequested)
@@ -367,6 +372,7 @@ namespace Microsoft.Xna.Framework
                     if (!exitRequested)
                     {
                         form.Invalidate();
+                        form.Update();
                     }
                 }
             }
