@@ -185,6 +185,17 @@ namespace platformer01
             }
             
         }
+
+        // splits "prefix-name-field-..." so that a name with hyphens stays one word
+        string[] SplitWithName(string text, int fields)
+        {
+            string[] words = text.Split(wordSeparator);
+            string[] joined = new string[fields + 2];
+            joined[0] = words[0];
+            joined[1] = string.Join("-", words, 1, words.Length - fields - 1);
+            Array.Copy(words, words.Length - fields, joined, 2, fields);
+            return joined;
+        }
         
         public void Update(Player tempPlayer)
         {
@@ -301,7 +312,7 @@ namespace platformer01
                                 {
                                     List<Light> lightsToAdd = new List<Light>();
                                     string[] words;
-                                    words = text.Split(wordSeparator);
+                                    words = SplitWithName(text, 4);
                                     string id = words[1];
                                     if (LightManager.lights.Count > 0)
                                     {
@@ -358,7 +369,7 @@ namespace platformer01
                                 if (text.Contains("sx-"))
                                 {
                                     string[] words;
-                                    words = text.Split(wordSeparator);
+                                    words = SplitWithName(text, 1);
                                     string victim2 = words[1];
                                     string status = words[2];
                                     
@@ -374,7 +385,7 @@ namespace platformer01
                                 {
                                     string[] words;
                                     words = text.Split(wordSeparator);
-                                    string level=words[1];
+                                    string level = string.Join("-", words, 1, words.Length - 1);
                                     Game1.LevelPath = level;
                                     AddToChat("Level Changed");
 
@@ -382,7 +393,7 @@ namespace platformer01
                                 if (text.Contains("rx-"))
                                 {
                                     string[] words;
-                                    words = text.Split(wordSeparator);
+                                    words = SplitWithName(text, 1);
                                     string victim3 = words[1];
                                     int direction = Convert.ToInt32(words[2]);
                                     foreach (KeyValuePair<string, Network_Player> player in players)
@@ -418,7 +429,7 @@ namespace platformer01
                                     try
                                     {
                                         string[] words;
-                                        words = chatMessage.Split(wordSeparator);
+                                        words = chatMessage.Substring(clientName.Length).Split(wordSeparator);
                                         string size=words[1];
 
                                         int newSize = Convert.ToInt32(size);
@@ -443,7 +454,7 @@ namespace platformer01
                                     {
 
                                         string[] words;
-                                        words = chatMessage.Split(wordSeparator);
+                                        words = chatMessage.Substring(clientName.Length).Split(wordSeparator);
                                         string colorr = words[1];
                                         string colorg = words[2];
                                         string colorb = words[3];

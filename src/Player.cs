@@ -415,12 +415,12 @@ namespace platformer01
                 layer = 0.4f;
                 if (InLiquid == true)
                 {
-                    if (velocity.Y > 1)
+                    if (velocity.Y > -1)
                     {
                         velocity.Y -= 0.057f;
                     }
 
-                    if (currentKeyboard.IsKeyUp(Keys.S) && velocity.Y < 1)
+                    if (currentKeyboard.IsKeyUp(Keys.S) && velocity.Y < -1)
                     {
                         velocity.Y += 0.05f;
                     }
@@ -611,12 +611,12 @@ namespace platformer01
                 layer = 0.4f;
                 if (InLiquid == true)
                 {
-                    if (velocity.X > 1)
+                    if (velocity.X > -1)
                     {
                         velocity.X -= 0.057f;
                     }
 
-                    if (currentKeyboard.IsKeyUp(Keys.S) && velocity.X < 1)
+                    if (currentKeyboard.IsKeyUp(Keys.S) && velocity.X < -1)
                     {
                         velocity.X += 0.05f;
                     }
@@ -792,11 +792,11 @@ namespace platformer01
                     }
                     if (Game1.Scene_Rotation == RotationTypes.Left && velocity.Y < 0)
                     {
-                        velocity.X += 0.1f;
+                        velocity.Y += 0.1f;
                     }
                     if (Game1.Scene_Rotation == RotationTypes.Right && velocity.Y > 0)
                     {
-                        velocity.X -= 0.1f;
+                        velocity.Y -= 0.1f;
                     }
 
                     if (Grappled == false)
@@ -815,12 +815,12 @@ namespace platformer01
                             }
                             if (Game1.Scene_Rotation == RotationTypes.Left)
                             {
-                                pos.Y += moveSpeed;
+                                pos.Y -= moveSpeed;
                                 direction = 1;
                             }
                             if (Game1.Scene_Rotation == RotationTypes.Right)
                             {
-                                pos.Y -= moveSpeed;
+                                pos.Y += moveSpeed;
                                 direction = 0;
                             }
 
@@ -875,7 +875,10 @@ namespace platformer01
                         GrappleHasBeenReset = true;
                     }
 
-                    direction = 0;
+                    if (this.SwitchBoolL == false)
+                    {
+                        direction = 0;
+                    }
                 }
                 else
                 {
@@ -894,11 +897,11 @@ namespace platformer01
                     }
                     if (Game1.Scene_Rotation == RotationTypes.Left && velocity.Y > 0)
                     {
-                        velocity.X -= 0.1f;
+                        velocity.Y -= 0.1f;
                     }
                     if (Game1.Scene_Rotation == RotationTypes.Right && velocity.Y < 0)
                     {
-                        velocity.X += 0.1f;
+                        velocity.Y += 0.1f;
                     }
 
                     if (Grappled == false)

@@ -350,7 +350,7 @@ namespace platformer01
                     else { textToAdd = "`"; }
                     if (TextHandler.KeyUp(prevkeys, Keys.OemTilde)) { backAmount = 0; }
                 }
-                else if (TextHandler.KeyDown(currkeys, Keys.Tab) && (TextHandler.KeyUp(prevkeys, Keys.Tab) || backAmount == 30))
+                else if (stringToAddTo.Length <= maxLength - 4 && TextHandler.KeyDown(currkeys, Keys.Tab) && (TextHandler.KeyUp(prevkeys, Keys.Tab) || backAmount == 30))
                 {
                     if (shift) { textToAdd = "    "; }
                     else { textToAdd = "    "; }

@@ -164,6 +164,10 @@ namespace platformer01
 
       
       input = Console.ReadLine();
+      if (input == null)
+      {
+        return;
+      }
 
       if(input == "help"){
           Console.WriteLine("Commands:");
@@ -176,8 +180,15 @@ namespace platformer01
       if(input.Contains("savelevel")){
              string delImStr = "-";
        string[] fileNameTBS = input.Split(delImStr.ToCharArray());
+       try
+       {
         WriteWorldToFile(fileNameTBS[1]);
         Console.WriteLine("writing level data to file '" + fileNameTBS[1] + "'");
+       }
+       catch
+       {
+         Console.WriteLine("Invalid input(format: savelevel -filename)");
+       }
 
       }
       if(input == "menu"){
@@ -193,6 +204,8 @@ namespace platformer01
             string delImStr = "-";
        string[] fileNameTBS = input.Split(delImStr.ToCharArray());
 
+       try
+       {
        for(int z =0;z<tiles.Length;z++)
        {
          if(tiles[z].Attachment=="door" && tiles[z].base_id == Convert.ToInt32(fileNameTBS[2])) {
@@ -209,6 +222,11 @@ namespace platformer01
 
 
        }
+       }
+       catch
+       {
+         Console.WriteLine("Invalid input(format: door-open/close-baseid)");
+       }
 
 
 
@@ -221,15 +239,17 @@ namespace platformer01
     //load save tiles shit
     public void LoadMap()
     {
-      Options.openFileDialog1.ShowDialog();
+      if (Options.openFileDialog1.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+      {
+        return;
+      }
       try
       {
         ReadWorldFromFile(Options.openFileDialog1.FileName);
       }
-      catch (Exception)
+      catch (Exception e)
       {
-
-        
+        System.Windows.Forms.MessageBox.Show("Could not load the level: " + e.Message);
       }
        
     }
@@ -294,6 +314,7 @@ namespace platformer01
       reader = new StreamReader(filename);
 
       string texts = reader.ReadToEnd();
+      reader.Close();
 
       string[] createTiles = texts.Split(delIm.ToCharArray());
 
@@ -383,7 +404,6 @@ namespace platformer01
         tiles[i].bgtextureindex = Convert.ToInt32(properties[17]);
 
       }
-      reader.Close();
 
       TileChanges();
 
@@ -853,7 +873,7 @@ namespace platformer01
             }
             if (type == "down")
             {
-              if (player1.velocity.Y < -12)
+              if (player1.velocity.Y < 12)
               {
                 player1.velocity.Y += 0.65f;
               }
@@ -1126,7 +1146,6 @@ namespace platformer01
 
 
 
-              break;
             }
             if (tiles[i].Special_Liquid_Type == "acid")
             {
@@ -1139,7 +1158,6 @@ namespace platformer01
 
 
 
-              break;
             }
 
             if (tiles[i].Special_Liquid_Type == "speed")
@@ -1153,7 +1171,6 @@ namespace platformer01
 
 
 
-              break;
             }
             
           }
@@ -1571,7 +1588,7 @@ namespace platformer01
           rect3 = _tile.tileRect;
         }
 
-        if (rect1.Intersects(rect3))
+        if (_tile.HasAttachment == false && rect1.Intersects(rect3))
         {
           tempTile = _tile;
         }
@@ -1955,16 +1972,16 @@ namespace platformer01
         {
           if (tiles[i].rot == "up" || tiles[i].rot == "down")
           {
-            if (tiles[i - 1].type == 0 && tiles[i + 1].type == 11)
+            if (TileAt(i - 1).type == 0 && TileAt(i + 1).type == 11)
             {
-              if (tiles[i + 1].option1 == false)
+              if (TileAt(i + 1).option1 == false)
               {
                 tiles[i].rot = "up";
                 tiles[i].option1 = true;
                 tiles[i].Actions1();
               }
             }
-            if (tiles[i + 1].option1)
+            if (TileAt(i + 1).option1)
             {
               if (tiles[i].option1 == false)
               {
@@ -1972,9 +1989,9 @@ namespace platformer01
                 tiles[i + 1].Actions1();
               }
             }
-            if (tiles[i + 1].type == 0)
+            if (TileAt(i + 1).type == 0)
             {
-              if (tiles[i - 1].option1 == false)
+              if (TileAt(i - 1).option1 == false)
               {
                 tiles[i].rot = "down";
                 tiles[i].option1 = true;
@@ -1985,16 +2002,16 @@ namespace platformer01
 
           if (tiles[i].rot == "left" || tiles[i].rot == "right")
           {
-            if (tiles[i - tileY].type == 0 && tiles[i + tileY].type == 11)
+            if (TileAt(i - tileY).type == 0 && TileAt(i + tileY).type == 11)
             {
-              if (tiles[i + tileY].option1 == false)
+              if (TileAt(i + tileY).option1 == false)
               {
                 tiles[i].rot = "left";
                 tiles[i].option1 = true;
                 tiles[i].Actions1();
               }
             }
-            if (tiles[i + tileY].option1)
+            if (TileAt(i + tileY).option1)
             {
               if (tiles[i].option1 == false)
               {
@@ -2002,9 +2019,9 @@ namespace platformer01
                 tiles[i + tileY].Actions1();
               }
             }
-            if (tiles[i + tileY].type == 0)
+            if (TileAt(i + tileY).type == 0)
             {
-              if (tiles[i - tileY].option1 == false)
+              if (TileAt(i - tileY).option1 == false)
               {
                 tiles[i].rot = "right";
                 tiles[i].option1 = true;
@@ -2017,6 +2034,16 @@ namespace platformer01
         }
 
       }
+    }
+
+    // a neighbour beyond the edge of the map counts as air
+    Tile TileAt(int i)
+    {
+      if (i < 0 || i >= tiles.Length)
+      {
+        return new Tile_Air(Vector2.Zero);
+      }
+      return tiles[i];
     }
 
     void KeyBoardFunctions()

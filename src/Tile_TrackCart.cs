@@ -82,7 +82,7 @@ namespace platformer01
                 if (rot == "left" || rot == "right")
                 {
                     tileRect = new Rectangle((int)Attachment_Pos.X + 16, (int)Attachment_Pos.Y + 4, 96, 24);
-                    tileSpecialRect = new Rectangle((int)Attachment_Pos.X + 4, (int)Attachment_Pos.Y - 2, 96, 2);
+                    tileSpecialRect = new Rectangle((int)Attachment_Pos.X + 16, (int)Attachment_Pos.Y - 2, 96, 2);
                     
                     spriteBatch.Draw(Attachment_Texture, new Rectangle((int)Attachment_Pos.X, (int)Attachment_Pos.Y, 128, 32), Color.White);
                 }

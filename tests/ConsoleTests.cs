@@ -1,5 +1,8 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using Microsoft.Xna.Framework;
 using Xunit;
 
@@ -46,6 +49,41 @@ namespace platformer01.Tests
             System.Threading.Thread.Sleep(200);
             Play.Frames(40);
             Assert.Equal(door.pos.Y - 32, door.Attachment_Pos.Y);
+        }
+
+        [Fact]
+        public void A_command_without_its_arguments_is_refused_and_closed_input_ends_the_console()
+        {
+            Play.Level(Play.Tile(480, 608, 15, "up", id: 5));
+            TextWriter stdout = Console.Out;
+            StringWriter printed = new StringWriter();
+            Exception failure = null;
+            Console.SetIn(new StringReader("savelevel\ndoor-open\n"));
+            Console.SetOut(printed);
+            try
+            {
+                Thread console = new Thread(() =>
+                {
+                    try
+                    {
+                        typeof(TileManager).GetMethod("consoleinput", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Play.Tiles, null);
+                    }
+                    catch (Exception e)
+                    {
+                        failure = e;
+                    }
+                });
+                console.Start();
+                Assert.True(console.Join(5000));
+            }
+            finally
+            {
+                Console.SetIn(new TypedConsole());
+                Console.SetOut(stdout);
+            }
+            Assert.Null(failure);
+            Assert.Contains("Invalid input(format: savelevel -filename)", printed.ToString());
+            Assert.Contains("Invalid input(format: door-open/close-baseid)", printed.ToString());
         }
 
         [Fact]

@@ -116,6 +116,17 @@ namespace platformer01.Tests
         }
 
         [Fact]
+        public void A_pusher_turned_sideways_can_be_placed_in_the_first_column()
+        {
+            Edit();
+            Pick(11);
+            Play.Tap(Keys.Left);
+            Click(5, 485, left: Down);
+            Assert.IsType<Tile_Pusher>(Play.At(0, 480));
+            Assert.Equal("right", Play.At(0, 480).rot);
+        }
+
+        [Fact]
         public void E_switches_the_cart_and_the_liquid()
         {
             Edit();

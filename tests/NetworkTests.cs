@@ -18,6 +18,7 @@ namespace platformer01.Tests
     public class NetworkTests : IDisposable
     {
         Process server;
+        int port;
         Network_Client bob;
         Player bobPlayer = new Player(Play.Game.Content, 1280, 720);
 
@@ -28,7 +29,6 @@ namespace platformer01.Tests
 
         public NetworkTests()
         {
-            int port;
             using (UdpClient free = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
             {
                 port = ((IPEndPoint)free.Client.LocalEndPoint).Port;
@@ -186,6 +186,32 @@ namespace platformer01.Tests
             Assert.Contains("Invalid input(max size of 4096)", bob.chat);
             Assert.Equal(300, bob.clientLightSize);
             Assert.DoesNotContain("Invalid input(format: size-int)", Alice.chat);
+        }
+
+        [Fact]
+        public void A_name_or_a_level_path_with_a_hyphen_reaches_the_others_whole()
+        {
+            Network_Client mary = new Network_Client(Play.Game.Content, "127.0.0.1", port, "mary-ann");
+            Player maryPlayer = new Player(Play.Game.Content, 1280, 720);
+            try
+            {
+                Until(() => { mary.Update(maryPlayer); return Alice.players.ContainsKey("mary-ann"); });
+                mary.SendStatus("Ready");
+                mary.SendPlayerRotation(1f);
+                mary.SendChatMessageToServer("mary-ann: size-200 ");
+                bob.SendLevel("Maps/first-level.tile");
+                Until(() =>
+                {
+                    mary.Update(maryPlayer);
+                    return Alice.players["mary-ann"].rotation == RotationTypes.Up && Game1.LevelPath == "Maps/first-level.tile"
+                        && LightManager.lights.Any(l => l.id == "mary-ann" && l.lightArea.LightAreaSize.X == 200);
+                });
+                Assert.Equal("Ready", Alice.players["mary-ann"].status);
+            }
+            finally
+            {
+                mary.Disconnect();
+            }
         }
 
         [Fact]

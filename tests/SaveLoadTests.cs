@@ -1,6 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
 using Microsoft.Xna.Framework;
+using Keys = Microsoft.Xna.Framework.Input.Keys;
 using Xunit;
 
 namespace platformer01.Tests
@@ -49,6 +54,54 @@ namespace platformer01.Tests
             Assert.IsType<Tile_Gravity>(Play.At(608, 576));
             Assert.Equal(3, Play.At(640, 576).bgtextureindex);
             Assert.Equal(new Vector2(160, 608), Play.Player.pos);
+        }
+
+        /// <summary>
+        /// Answers the modal windows that open, each with a click on its button of the given text,
+        /// and returns the titles of those answered.
+        /// </summary>
+        static List<string> Answer(params string[] buttons)
+        {
+            List<string> answered = new List<string>();
+            Func<Control, IEnumerable<Control>> all = null;
+            all = c => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
+            new Thread(() =>
+            {
+                List<Form> seen = new List<Form>();
+                DateTime end = DateTime.Now.AddSeconds(20);
+                while (answered.Count < buttons.Length && DateTime.Now < end)
+                {
+                    Thread.Sleep(100);
+                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && !seen.Contains(f));
+                    if (dialog != null)
+                    {
+                        seen.Add(dialog);
+                        string button = buttons[answered.Count];
+                        dialog.Invoke((MethodInvoker)delegate
+                        {
+                            answered.Add(dialog.Text);
+                            ((Button)all(dialog).First(c => c is Button && c.Text == button)).PerformClick();
+                        });
+                    }
+                }
+            }) { IsBackground = true }.Start();
+            return answered;
+        }
+
+        [Fact]
+        public void F2_cancelled_keeps_the_level_and_a_broken_level_file_is_reported()
+        {
+            Play.Level(Play.Tile(320, 576, 8));
+            Answer("Cancel");
+            Play.Tap(Keys.F2);
+            Assert.IsType<Tile_Dark>(Play.At(320, 576));
+
+            string path = Play.Temp("broken");
+            File.WriteAllText(path, Play.Tile(0, 0, 1) + "0/32/x*");
+            Play.Options.openFileDialog1.FileName = path;
+            List<string> answered = Answer("Open", "OK");
+            Play.Tap(Keys.F2);
+            Assert.Equal(2, answered.Count);
         }
 
         [Fact]

@@ -17,6 +17,16 @@ namespace platformer01.Tests
         }
 
         [Fact]
+        public void A_down_fan_pushes_the_player_below_it_down()
+        {
+            Play.Level(Play.Tile(160, 416, 5, "down"));
+            Play.Player.pos = new Vector2(160, 500);
+            Play.Player.velocity = Vector2.Zero;
+            Play.Frames(1);
+            Assert.True(Play.Player.velocity.Y > 0.9f);
+        }
+
+        [Fact]
         public void A_pusher_throws_the_player_toward_its_function_direction()
         {
             Play.Level(Play.Tile(160, 576, 13), Play.Tile(160, 608, 11, "up", functionRot: "right"));
@@ -33,6 +43,22 @@ namespace platformer01.Tests
         }
 
         [Fact]
+        public void With_the_controls_swapped_by_a_portal_A_walks_the_other_way_in_a_turned_scene()
+        {
+            Play.Level();
+            foreach (float rotation in new[] { RotationTypes.Left, RotationTypes.Right })
+            {
+                Game1.Scene_Rotation = rotation;
+                Play.Player.pos = new Vector2(300, 400);
+                Play.Player.velocity = Vector2.Zero;
+                Play.Player.SwitchBoolL = true;
+                Play.Frames(1, Keys.A);
+                Assert.Equal(rotation == RotationTypes.Left ? 396 : 404, Play.Player.pos.Y);
+            }
+            Game1.Scene_Rotation = RotationTypes.Down;
+        }
+
+        [Fact]
         public void A_death_field_hurts_and_at_no_health_the_player_respawns()
         {
             Play.Level(Play.Tile(160, 576, 13), Play.Tile(160, 608, 12, "up"));
@@ -46,6 +72,13 @@ namespace platformer01.Tests
             }
             Assert.True(lowest <= 8);
             Assert.True(respawned);
+
+            // Standing in water over the field hurts as well.
+            Play.Level(Play.Tile(480, 608, 13), Play.Tile(160, 576, 14, index: 0), Play.Tile(160, 608, 12, "up"));
+            Play.Player.pos = new Vector2(160, 590);
+            Play.Frames(3);
+            Assert.True(Play.Player.InLiquid);
+            Assert.True(Play.Player.Health < 128);
         }
 
         static int Particles()
@@ -64,6 +97,29 @@ namespace platformer01.Tests
             Assert.Equal(2, Play.Player.moveSpeed);
             Assert.Equal("clean", Play.Player.CurrentEffect);
             Assert.True(Particles() > 0);
+        }
+
+        [Fact]
+        public void Turned_up_or_right_the_player_sinks_through_water_toward_the_turned_gravity()
+        {
+            string water = "";
+            for (int x = 0; x <= 320; x += 32)
+            {
+                for (int y = 320; y <= 608; y += 32)
+                {
+                    water += x == 160 && y == 480 ? Play.Tile(x, y, 13) : Play.Tile(x, y, 14, index: 0);
+                }
+            }
+            foreach (float rotation in new[] { RotationTypes.Up, RotationTypes.Right })
+            {
+                Play.Level(water);
+                Game1.Scene_Rotation = rotation;
+                Play.Player.velocity = Vector2.Zero;
+                Play.Frames(60);
+                Assert.True(Play.Player.InLiquid);
+                Assert.True((rotation == RotationTypes.Up ? Play.Player.velocity.Y : Play.Player.velocity.X) < -0.5f);
+            }
+            Game1.Scene_Rotation = RotationTypes.Down;
         }
 
         [Fact]
