@@ -202,17 +202,17 @@ namespace platformer01
       if(input.Contains("door")){
 
             string delImStr = "-";
-       string[] fileNameTBS = input.Split(delImStr.ToCharArray());
+       string[] doorData = input.Split(delImStr.ToCharArray());
 
        try
        {
        for(int z =0;z<tiles.Length;z++)
        {
-         if(tiles[z].Attachment=="door" && tiles[z].base_id == Convert.ToInt32(fileNameTBS[2])) {
-           if(fileNameTBS[1] == "open"){
+         if(tiles[z].Attachment=="door" && tiles[z].base_id == Convert.ToInt32(doorData[2])) {
+           if(doorData[1] == "open"){
              tiles[z].Actions1();
            }
-           if(fileNameTBS[1] == "close") {
+           if(doorData[1] == "close") {
              tiles[z].Actions2();
            }
          
