@@ -218,7 +218,7 @@ namespace platformer01
                 outmsgGrapplePosition.Write((byte)PacketTypes.SERVERGRAPPLE);
                 outmsgGrapplePosition.Write((int)tempPlayer.grapplePos.X);
                 outmsgGrapplePosition.Write((int)tempPlayer.grapplePos.Y);
-                outmsgGrapplePosition.Write((float)tempPlayer.grappleRotDisplay);
+                outmsgGrapplePosition.Write(tempPlayer.grappleRotDisplay);
                 outmsgGrapplePosition.Write(tempPlayer.length);
                 System.Console.WriteLine(tempPlayer.grapplePos.X + ";" + tempPlayer.grapplePos.Y);
                 client.SendMessage(outmsgGrapplePosition, NetDeliveryMethod.ReliableOrdered);
@@ -522,7 +522,7 @@ namespace platformer01
                                 if (lightoverride)
                                 {
                                     spriteBatch.Draw(grappleTexture, new Microsoft.Xna.Framework.Rectangle((int)player.Value.grapplePositionLocal.X, (int)player.Value.grapplePositionLocal.Y, 8, 8), null, Color.White,player.Value.grappleRotation - MathHelper.ToRadians(90), new Vector2(4, 4), SpriteEffects.None, 0);
-                                    LineDrawer.DrawLine(spriteBatch, Color.Gray, new Vector2((player.Value.positionLocal.X + 18), (player.Value.positionLocal.Y + 16)), new Vector2((float)(player.Value.grapplePositionLocal.X), (float)(player.Value.grapplePositionLocal.Y)), 1);
+                                    LineDrawer.DrawLine(spriteBatch, Color.Gray, new Vector2((player.Value.positionLocal.X + 18), (player.Value.positionLocal.Y + 16)), player.Value.grapplePositionLocal, 1);
                                 }
                             }
                             if (lightoverride)
@@ -554,7 +554,7 @@ namespace platformer01
                                 if (lightoverride)
                                 {
                                     spriteBatch.Draw(grappleTexture, new Microsoft.Xna.Framework.Rectangle((int)player.Value.grapplePositionLocal.X, (int)player.Value.grapplePositionLocal.Y, 8, 8), null, Color.White, player.Value.grappleRotation - MathHelper.ToRadians(90), new Vector2(4, 4), SpriteEffects.None, 0);
-                                    LineDrawer.DrawLine(spriteBatch, Color.Gray, new Vector2((player.Value.positionLocal.X + 18), (player.Value.positionLocal.Y + 16)), new Vector2((float)(player.Value.grapplePositionLocal.X), (float)(player.Value.grapplePositionLocal.Y)), 1);
+                                    LineDrawer.DrawLine(spriteBatch, Color.Gray, new Vector2((player.Value.positionLocal.X + 18), (player.Value.positionLocal.Y + 16)), player.Value.grapplePositionLocal, 1);
                                 }
                             }
                             if (lightoverride)

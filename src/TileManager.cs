@@ -1916,7 +1916,7 @@ namespace platformer01
 
         }
 
-        float scrollVal = (float)prevState.ScrollWheelValue - (float)currentState.ScrollWheelValue;
+        float scrollVal = prevState.ScrollWheelValue - currentState.ScrollWheelValue;
         if (scrollVal < 0)
         {
           tileSelectionNumber = tileSelectionNumber - 1;
@@ -2397,7 +2397,7 @@ namespace platformer01
           if (this.EditMode == true)
           {
 
-            spriteBatch.Draw(tempTexture, new Rectangle((int)(selectorLocation.X + 16 - (tileSizeMultiplier - 1) * 16), (int)(selectorLocation.Y + 16 - (tileSizeMultiplier - 1) * 16), 32, 32), new Rectangle?(srcRect), tempc, previewRotation, new Vector2(16f, 16f), SpriteEffects.None, 1f);
+            spriteBatch.Draw(tempTexture, new Rectangle((int)(selectorLocation.X + 16 - (tileSizeMultiplier - 1) * 16), (int)(selectorLocation.Y + 16 - (tileSizeMultiplier - 1) * 16), 32, 32), srcRect, tempc, previewRotation, new Vector2(16f, 16f), SpriteEffects.None, 1f);
           }
         }
       }
@@ -2443,9 +2443,9 @@ namespace platformer01
       if (EditMode)
       {
 
-        spriteBatch.Draw(this.tempTexture, new Rectangle(gamew - 32 - 4 + 16, gameh - 32 - 4 + 16, 32, 32), new Rectangle?(new Rectangle(0, 0, 32, 32)), Color.White, this.previewRotation, new Vector2(16f, 16f), SpriteEffects.None, 1f);
+        spriteBatch.Draw(this.tempTexture, new Rectangle(gamew - 32 - 4 + 16, gameh - 32 - 4 + 16, 32, 32), new Rectangle(0, 0, 32, 32), Color.White, this.previewRotation, new Vector2(16f, 16f), SpriteEffects.None, 1f);
 
-        spriteBatch.DrawString(Textures.spritefont1, DisplayString, new Vector2(gamew - (float)(Textures.spritefont1.MeasureString(DisplayString).X) - 40, gameh - 4 - 16), Color.White);
+        spriteBatch.DrawString(Textures.spritefont1, DisplayString, new Vector2(gamew - Textures.spritefont1.MeasureString(DisplayString).X - 40, gameh - 4 - 16), Color.White);
         
       }
       spriteBatch.Draw(Textures.bar_outline, new Vector2(4, gameh - 32 - 4), Color.White);
@@ -2468,7 +2468,7 @@ namespace platformer01
           if (ChatEnabled)
           {
                 spriteBatch.Draw(Textures.gradient1, new Rectangle(gamew - (int)MathHelper.Clamp(Textures.spritefont1.MeasureString(textToSend).X + 8, 192, 1000), gameh - 28, (int)MathHelper.Clamp(Textures.spritefont1.MeasureString(textToSend).X + 12, 192, 1000), 20), new Color(0, 0, 0, 100));
-            spriteBatch.DrawString(Textures.spritefont1, textToSend, new Vector2((float)gamew - Textures.spritefont1.MeasureString(textToSend).X - 8, gameh - 28), Color.White);
+            spriteBatch.DrawString(Textures.spritefont1, textToSend, new Vector2(gamew - Textures.spritefont1.MeasureString(textToSend).X - 8, gameh - 28), Color.White);
 
 
             if (blinker < 20)
@@ -2500,7 +2500,7 @@ namespace platformer01
           for (int i = 0; i < chat.Length; i = i + 1)
           {
 
-            spriteBatch.DrawString(Textures.spritefont1, chat[i], new Vector2((float)gamew - Textures.spritefont1.MeasureString(chat[i]).X - ((float)chatboxsize + 4 - Textures.spritefont1.MeasureString(chat[i]).X), gameh - (188 - 0) + i * 20), Color.White);
+            spriteBatch.DrawString(Textures.spritefont1, chat[i], new Vector2(gamew - Textures.spritefont1.MeasureString(chat[i]).X - (chatboxsize + 4 - Textures.spritefont1.MeasureString(chat[i]).X), gameh - (188 - 0) + i * 20), Color.White);
           }
         }
 

@@ -28,7 +28,7 @@ namespace platformer01
 
             // (50, -205, -205, 50) is clamped by the Color int constructor to (50, 0, 0, 50): a
             // faint red.
-            this.TileColor = new Color(((int)(a) - (255 - r)), ((int)(a) - (255 - g)), ((int)(a) - (255 - b)), ((int)(a)));
+            this.TileColor = new Color(a - (255 - r), a - (255 - g), a - (255 - b), a);
 
             this.HasPlayerCollisions = false;
 

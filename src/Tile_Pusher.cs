@@ -36,7 +36,7 @@ namespace platformer01
             int r = 255, g = 175, b = 0, a = 200;
             // Each channel is a minus (255 minus the channel), which gives (200, 120, -55, 200).
             // The Color int constructor clamps the -55 to 0, so the result is orange at alpha 200.
-            this.TileColor = new Color(((int)(a) - (255 - r)), ((int)(a) - (255 - g)), ((int)(a) - (255 - b)), ((int)(a)));
+            this.TileColor = new Color(a - (255 - r), a - (255 - g), a - (255 - b), a);
         }
 
         public override void Draw(SpriteBatch spriteBatch)
